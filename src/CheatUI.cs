@@ -18,6 +18,9 @@ public class CheatUI : MonoBehaviour
     #region onclick callback
     public void on_btn_cheat_open()
     {
+        this.json_ = JsonDataMgr.inst_;
+        this.user_ = this.json_.user_;
+        this.group_.SetActive(true);
     }
     public void on_btn_gold_add(int _gold_add)
     {

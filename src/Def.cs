@@ -57,7 +57,7 @@ public static class Def
 		JsonDataMgr.inst_.game_.save_game_info();
 
 		GOS_Helper.Instance.SetVisibleBannerAds(false);
-		InGameUIMgr.inst_.up_contents.set_ad_clear_pos(true);
+		if (null != InGameUIMgr.inst_) InGameUIMgr.inst_.up_contents.set_ad_clear_pos(true);
 
 		// Passing false updates only local state, for cases where the server already has the
 		// ad-free flag.

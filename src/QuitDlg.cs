@@ -7,9 +7,9 @@ public class QuitDlg : UIMenuSequence
 {
 	public void show_dlg()
     {
-        SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
+        if (null != SoundManager.s_Inst) SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
         this.gameObject.SetActive(true);
-        InGameUIMgr.inst_.last_menu_ui = this;
+        if (null != InGameUIMgr.inst_) InGameUIMgr.inst_.last_menu_ui = this;
         Def.set_tween_out_bounce_scale(this.gameObject);
     }
 
@@ -27,7 +27,7 @@ public class QuitDlg : UIMenuSequence
     #region onclick callback
     public void on_btn_close()
     {
-        SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
+        if (null != SoundManager.s_Inst) SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
         hide_dlg();
     }
     public void on_btn_yes()

@@ -172,7 +172,7 @@ public class RankingDlg : UIMenuSequence
         Dictionary<string, object> data = new Dictionary<string, object>();
 
         data.Add("pg", "rank_realnumber");
-        data.Add("appId", "YOUR_RANKING_APP_ID");
+        data.Add("appId", Def.RANK_APP_ID);
         data.Add("gsn", _gsn);
         data.Add("number", RANK_LIST_REQ_COUNT_STR);
         data.Add("nickname", _nick);

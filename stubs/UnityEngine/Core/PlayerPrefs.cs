@@ -1,0 +1,40 @@
+// Stand-in for Unity's UnityEngine.PlayerPrefs: key/value pairs kept in memory (read lazily from
+// persistentDataPath/playerprefs.json) and written to that file by Save(), so they outlive a launch.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        sealed class Store
+        {
+            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+        }
+        static Store store;
+
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+        static Store Data
+        {
+            get
+            {
+                if (store != null) return store;
+                var f = FilePath;
+                store = File.Exists(f) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(f)) ?? new Store() : new Store();
+                return store;
+            }
+        }
+        internal static void Reset() { store = null; }
+        internal static void SaveIfLoaded() { if (store != null) Save(); }
+
+        public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value; }
+        public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static void SetInt(string key, int value) { Data.strings.Remove(key); Data.ints[key] = value; }
+        public static bool HasKey(string key) { return Data.strings.ContainsKey(key) || Data.ints.ContainsKey(key); }
+        public static void DeleteKey(string key) { Data.strings.Remove(key); Data.ints.Remove(key); }
+        public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, new JsonSerializerOptions { WriteIndented = true })); }
+    }
+}
