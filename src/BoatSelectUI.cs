@@ -97,6 +97,7 @@ public class BoatSelectUI : UIMenuSequence
 
             this.level_info_.SetActive(false);
             this.is_open_ = false;
+            InGameUIMgr.inst_.last_menu_ui = null;
             InGameUIMgr.inst_.on_boat_select_mode(false);
         }
 

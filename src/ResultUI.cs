@@ -188,10 +188,10 @@ public class ResultUI : UIMenuSequence
     {
         if(gameObject.activeSelf)
         {
-            if(is_close_by_back_) { return false; }
+            if(is_close_by_back_ || !btn_collect_.enabled) { return false; }
 
-            // A first back press collects the base reward. Later presses do nothing while the 1.5
-            // s close delay runs.
+            // A first back press collects the base reward. Later presses, or any after a button
+            // was used, do nothing while the 1.5 s close delay runs.
             on_btn_gold_get();
             is_close_by_back_ = true;
             return false;

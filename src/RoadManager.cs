@@ -101,10 +101,11 @@ public class RoadManager : MonoBehaviour
         
         // 표시 갯수 제한
         const int MAX_MARK_COUNT = 30;
-        // Beyond 30 markers the oldest one is destroyed; if that was the best marker, best_score_
-        // still points to the destroyed object.
+        // Beyond 30 markers the oldest one is destroyed; if that was the best marker, no marker
+        // holds the badge until the next best.
         if (MAX_MARK_COUNT < dist_marker_list_.Count)
         {
+            if (best_score_ == dist_marker_list_[0]) best_score_ = null;
             Destroy(dist_marker_list_[0].go_);
             dist_marker_list_.RemoveAt(0);
         }
