@@ -70,10 +70,11 @@ public sealed class Game : IDisposable
     /// <summary>Starts a run and shifts every gear in the perfect band, up to the jump board.</summary>
     public void PerfectRun()
     {
+        // Each gauge starts when the last boost ends, so later taps come 2.2 s apart.
         Do("press InGameUIMgr.on_btn_start_play");
-        while (State == eGameState.kStart || State == eGameState.kPlay)
+        for (float wait = 1.4f; State == eGameState.kStart || State == eGameState.kPlay; wait = 2.2f)
         {
-            Do("wait 1.4");
+            Do("wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
             if (State == eGameState.kPlay) Do("tap");
         }
     }

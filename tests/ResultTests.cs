@@ -159,7 +159,7 @@ public class ResultTests
         using (var g = new Game())
         {
             g.ToLobby();
-            Data.user_.speed_accel_ = 25f;      // a boat far faster than the upgrade tables give
+            Data.user_.speed_accel_ = 12f;      // a boat far faster than the upgrade tables give
             g.PerfectRun();
             Assert.True(g.WaitFor(() => g.State == eGameState.kResult));
             float dist = InGameMgr.inst_.boat.total_move;
