@@ -48,38 +48,28 @@ public class UserInfo
         Util.SaveBinaryFile(serialize_string(), SAVE_FILE_NAME);
     }
 
-    /// <summary>
-    /// Reads each stat from its table at the current level; a level past the table uses its last
-    /// row.
-    /// </summary>
+    // 현재 레벨의 테이블 값으로 능력치 계산 (row i is level i in every table)
     public void calculate_stat_data()
     {
         JsonDataMgr data_mgr = JsonDataMgr.inst_;
 
-        int lv_idx = clamp_row(level_, data_mgr.lv_obj_.JsonData_.Count);
-        max_gear_cnt_ = data_mgr.lv_obj_.Getmax_gear(lv_idx);
+        max_gear_cnt_ = data_mgr.lv_obj_.Getmax_gear(level_);
 
-        int speed_idx = clamp_row(speed_lv_, data_mgr.lv_speed_.JsonData_.Count);
-        speed_accel_ = data_mgr.lv_speed_.Getspeed_accel(speed_idx);
-        random_rotate_range_ = data_mgr.lv_speed_.Getrotate_range(speed_idx);
+        speed_accel_ = data_mgr.lv_speed_.Getspeed_accel(speed_lv_);
+        random_rotate_range_ = data_mgr.lv_speed_.Getrotate_range(speed_lv_);
 
-        int boost_idx = clamp_row(boost_lv_, data_mgr.lv_boost_.JsonData_.Count);
-        boost_sec_ = data_mgr.lv_boost_.Getboost_time(boost_idx);
+        boost_sec_ = data_mgr.lv_boost_.Getboost_time(boost_lv_);
 
-        int bounce_idx = clamp_row(bounce_lv_, data_mgr.lv_bounce_.JsonData_.Count);
-        bounce_boost_ = data_mgr.lv_bounce_.Getbounce_value(bounce_idx);
-        landing_bonus_ = data_mgr.lv_bounce_.Getlanding_speed(bounce_idx);
+        bounce_boost_ = data_mgr.lv_bounce_.Getbounce_value(bounce_lv_);
+        landing_bonus_ = data_mgr.lv_bounce_.Getlanding_speed(bounce_lv_);
 
         // The level's off_gold_ratio multiplies the upgrade's hourly gold (1.0 at level 0).
-        int offline_idx = clamp_row(offline_lv_, data_mgr.lv_offline_.JsonData_.Count);
-        offline_gold_ = data_mgr.lv_offline_.Getoffline_gold(offline_idx) * data_mgr.lv_obj_.Getoff_gold_ratio(lv_idx);
+        offline_gold_ = data_mgr.lv_offline_.Getoffline_gold(offline_lv_) * data_mgr.lv_obj_.Getoff_gold_ratio(level_);
     }
 
     public void add_gold(long _gold)
     {
         gold_ += _gold;
-        if (0 > gold_)
-            gold_ = 0;
     }
 
     public int level
@@ -121,13 +111,6 @@ public class UserInfo
     {
         get { return offline_lv_; }
         set { offline_lv_ = value; }
-    }
-
-    private static int clamp_row(int _lv, int _row_count)
-    {
-        if (0 > _lv) return 0;
-        if (_row_count <= _lv) return _row_count - 1;
-        return _lv;
     }
 
     // "level,best_dist,gold,speed,boost,bounce,offline", e.g. "2,412.5,1300,1,2,0,0"

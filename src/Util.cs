@@ -27,34 +27,20 @@ public static class Util
         if (false == File.Exists(path))
             return null;
 
-        try
+        using (FileStream fs = File.OpenRead(path))
+        using (BinaryReader reader = new BinaryReader(fs))
         {
-            using (FileStream fs = File.OpenRead(path))
-            using (BinaryReader reader = new BinaryReader(fs))
-            {
-                return reader.ReadString();
-            }
-        }
-        catch (System.Exception e)
-        {
-            // 깨진 파일은 저장 없음으로 처리 (호출자가 기본값을 다시 저장한다)
-            Debug.LogErrorFormat("Save Load Failed! - {0} : {1}", _name, e.Message);
-            return null;
+            return reader.ReadString();
         }
     }
 
     public static void SaveBinaryFile(string _data, string _name)
     {
-        string path = get_save_path(_name);
-        // Written to a side file first, so a failed write never leaves half a save behind.
-        string temp_path = path + ".tmp";
-        using (FileStream fs = File.Create(temp_path))
+        using (FileStream fs = File.Create(get_save_path(_name)))
         using (BinaryWriter writer = new BinaryWriter(fs))
         {
-            writer.Write(_data ?? string.Empty);
+            writer.Write(_data);
         }
-        File.Copy(temp_path, path, true);
-        File.Delete(temp_path);
     }
 
     /// <summary>

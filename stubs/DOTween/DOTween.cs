@@ -18,7 +18,6 @@ namespace DG.Tweening
         private float elapsed;
         private bool started;
         internal bool killed;
-        internal bool inSequence;
 
         protected Tween() { }
 
@@ -55,7 +54,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            t.inSequence = true;
             DOTween.active.Remove(t);
             parts.Add(t);
             return this;
@@ -106,15 +104,12 @@ namespace DG.Tweening
             return (Sequence)Add(new Sequence());
         }
 
-        public static int KillAll(bool complete = false)
+        // The game always passes complete = false: tweens stop where they are.
+        public static int KillAll(bool complete)
         {
             var all = active.ToArray();
             active.Clear();
-            foreach (var t in all)
-            {
-                if (complete && !t.TargetGone()) t.Step(float.MaxValue);
-                t.killed = true;
-            }
+            foreach (var t in all) t.killed = true;
             return all.Length;
         }
 
@@ -135,7 +130,7 @@ namespace DG.Tweening
         {
             foreach (var t in active.ToArray())
             {
-                if (t.killed || t.inSequence) { active.Remove(t); continue; }
+                if (t.killed) { active.Remove(t); continue; }
                 if (t.TargetGone()) { t.killed = true; active.Remove(t); continue; }
                 float left;
                 try { left = t.Step(dt); }

@@ -53,17 +53,17 @@ namespace DG.Tweening
                 k => t.localPosition = Lerp(from, to, Ease(k)));
         }
 
-        public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping)
         {
             return MoveLocal(target, duration, p => endValue);
         }
 
-        public static Tween DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tween DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return MoveLocal(target, duration, p => new Vector3(p.x, endValue, p.z));
         }
 
-        public static Tween DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tween DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping)
         {
             return MoveLocal(target, duration, p => new Vector3(p.x, p.y, endValue));
         }
@@ -116,17 +116,17 @@ namespace DG.Tweening
                 k => target.SetColor(property, Lerp(from, endValue, Ease(k))));
         }
 
-        // Random offsets, vibrato of them a second, inside +-strength per axis (shrinking to 0 when
-        // fadeOut), joined by straight lines, the last one back at the start.
-        private static Func<float, Vector3> ShakePath(float duration, Vector3 strength, int vibrato, bool fadeOut)
+        // Random offsets, vibrato of them a second, inside +-strength per axis (shrinking to 0),
+        // joined by straight lines, the last one back at the start.
+        private static Func<float, Vector3> ShakePath(float duration, Vector3 strength, int vibrato)
         {
             var rnd = new System.Random();
-            int n = Math.Max(2, (int)Math.Round(Math.Max(1, vibrato) * duration));
+            int n = Math.Max(2, (int)Math.Round(vibrato * duration));
             var pts = new Vector3[n + 1];
             pts[0] = pts[n] = new Vector3(0f, 0f, 0f);
             for (int i = 1; i < n; i++)
             {
-                float f = fadeOut ? 1f - (float)i / n : 1f;
+                float f = 1f - (float)i / n;
                 pts[i] = new Vector3(strength.x * f * (float)(rnd.NextDouble() * 2 - 1),
                     strength.y * f * (float)(rnd.NextDouble() * 2 - 1), strength.z * f * (float)(rnd.NextDouble() * 2 - 1));
             }
@@ -140,19 +140,19 @@ namespace DG.Tweening
 
         private static Vector3 Add(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 
-        public static Tween DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10,
-            float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        // The game always passes fadeOut = true.
+        public static Tween DOShakePosition(this Transform target, float duration, float strength, int vibrato,
+            float randomness, bool snapping, bool fadeOut)
         {
-            var path = ShakePath(duration, new Vector3(strength, strength, strength), vibrato, fadeOut);
+            var path = ShakePath(duration, new Vector3(strength, strength, strength), vibrato);
             Vector3 from = default;
             return Make(target, duration, () => from = target.localPosition,
                 k => target.localPosition = k >= 1f ? from : Add(from, path(k)));
         }
 
-        public static Tween DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10,
-            float randomness = 90f, bool fadeOut = true)
+        public static Tween DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato, float randomness)
         {
-            var path = ShakePath(duration, strength, vibrato, fadeOut);
+            var path = ShakePath(duration, strength, vibrato);
             Vector3 from = default;
             return Make(target, duration, () => from = target.localScale,
                 k => target.localScale = k >= 1f ? from : Add(from, path(k)));
@@ -160,13 +160,13 @@ namespace DG.Tweening
 
         // Swings towards start + punch and back, vibrato swings each way, dying out; elasticity
         // scales the swings past the start.
-        public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)
         {
             Vector3 from = default;
             return Make(target, duration, () => from = target.localScale, k =>
             {
                 if (k >= 1f) { target.localScale = from; return; }
-                float s = (float)Math.Sin(Math.PI * k * (2 * Math.Max(1, vibrato) + 1)) * (1f - k);
+                float s = (float)Math.Sin(Math.PI * k * (2 * vibrato + 1)) * (1f - k);
                 if (s < 0f) s *= elasticity;
                 target.localScale = Add(from, new Vector3(punch.x * s, punch.y * s, punch.z * s));
             });

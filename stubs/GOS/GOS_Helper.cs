@@ -53,7 +53,7 @@ public class GOS_Helper
     public void InitHelper(Action callback)
     {
         Debug.Log("[gos] helper ready");
-        callback?.Invoke();
+        callback();
     }
 
     public void PPPlug_Init(bool value) { Debug.Log("[gos] platform plugin init"); }
@@ -73,11 +73,11 @@ public class GOS_Helper
             return;
         }
         string path = Path.Combine(Application.persistentDataPath, "gos_account.json");
-        var saved = File.Exists(path) ? MiniJSON.Json.Deserialize(File.ReadAllText(path)) as Dictionary<string, object> : null;
-        if (saved != null && saved.TryGetValue("guest_id", out var id) && saved.TryGetValue("nickname", out var nick))
+        if (File.Exists(path))
         {
-            PP_GuestID = id.ToString();
-            PP_UserNickName = nick.ToString();
+            var saved = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
+            PP_GuestID = saved["guest_id"].ToString();
+            PP_UserNickName = saved["nickname"].ToString();
         }
         else
         {
@@ -92,7 +92,7 @@ public class GOS_Helper
 
     public void GPGS_AGC_GetUserNickName(Action<string> callback)
     {
-        callback?.Invoke(PP_UserNickName);
+        callback(PP_UserNickName);
     }
 
     // ---- analytics ----
@@ -128,7 +128,7 @@ public class GOS_Helper
     public void ShowRewardedAds(Action<bool> callback)
     {
         Debug.Log("[ads] rewarded video watched to the end");
-        callback?.Invoke(true);
+        callback(true);
     }
 
     // ---- more games ----
@@ -145,7 +145,7 @@ public class GOS_Helper
         foreach (var pay_id in unfinished)
             list.Add(new Dictionary<string, object> { { "pay_id", pay_id }, { "transaction_id", "T-" + pay_id } });
         Debug.Log("[store] unfinished purchases: " + list.Count);
-        callback?.Invoke(true, list);
+        callback(true, list);
     }
 
     public void IAP_FinishPurchase(string transaction_id, string pay_id)
@@ -159,26 +159,26 @@ public class GOS_Helper
         if (!storePaid)
         {
             Debug.Log("[store] purchase " + id + " -> not paid");
-            callback?.Invoke(false, null);
+            callback(false, null);
             return;
         }
         string token = "token-" + Guid.NewGuid().ToString("N");
         issuedTokens.Add(token);
         nowPurchase = id;
         Debug.Log("[store] purchase " + id + " -> paid");
-        callback?.Invoke(true, new Dictionary<string, object> { { "developer_payload", "payload-" + id }, { "purchase_token", token } });
+        callback(true, new Dictionary<string, object> { { "developer_payload", "payload-" + id }, { "purchase_token", token } });
     }
 
     public void IAP_Consume_NowPurchase()
     {
-        Debug.Log("[store] consume " + (nowPurchase ?? "(none)"));
+        Debug.Log("[store] consume " + nowPurchase);
         nowPurchase = null;
     }
 
     // The store stand-in's answer to the server: was this token issued and not used yet?
     internal bool RedeemToken(string token)
     {
-        return token != null && issuedTokens.Remove(token);
+        return issuedTokens.Remove(token);
     }
 
     // ---- network ----
@@ -196,7 +196,7 @@ public class GOS_Helper
 
     private void Send(Request r, bool retry)
     {
-        string what = r.param != null && r.param.TryGetValue("pg", out var pg) ? "pg=" + pg : r.url;
+        string what = r.param != null ? "pg=" + r.param["pg"] : r.url;
         object data = null;
         bool ok;
         try
@@ -211,7 +211,7 @@ public class GOS_Helper
             if (!retry) lastFailed = r;
             Debug.Log("[net] " + (retry ? "retry " : "") + what + " -> failed: " + e.Message);
         }
-        r.callback?.Invoke(ok, data);
+        r.callback(ok, data);
     }
 }
 

@@ -14,22 +14,16 @@ internal static class GameServer
 
     public static string Handle(string url, Dictionary<string, object> p)
     {
-        if (url != null && url.EndsWith("config.json", StringComparison.Ordinal))
+        if (url.EndsWith("config.json", StringComparison.Ordinal))
         {
             string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerConfig", "config.json")).Trim();
             return text.StartsWith("[") ? text : "[" + text + "]";
         }
-        if (p == null || !p.ContainsKey("pg")) throw new InvalidOperationException("unknown address " + url);
-
-        string pg = Str(p, "pg");
-        string appId = Str(p, "appId");
-        if (string.IsNullOrEmpty(appId)) throw new InvalidOperationException("no appId");
         string gsn = Str(p, "gsn");
-
         var db = Load();
-        var app = Table(Table(db, "apps"), appId);
+        var app = Table(Table(db, "apps"), Str(p, "appId"));
         var data = new Dictionary<string, object>();
-        switch (pg)
+        switch (Str(p, "pg"))
         {
             case "game_save":
                 Table(app, "saves")[gsn] = Str(p, "contents");
@@ -60,7 +54,7 @@ internal static class GameServer
                 int mine = sorted.FindIndex(e => e.Key == gsn);
                 data["rank"] = (long)(mine + 1);
                 data["accPoint"] = mine < 0 ? "0" : sorted[mine].Value["accPoint"];
-                int number = int.TryParse(Str(p, "number"), out int n) ? n : 100;
+                int number = int.Parse(Str(p, "number"));
                 var top = new List<object>();
                 for (int i = 0; i < sorted.Count && i < number; i++)
                 {
@@ -74,15 +68,13 @@ internal static class GameServer
             case "shop_receipt":
                 data["result"] = GOS_Helper.Instance.RedeemToken(Str(p, "purchaseToken")) ? 1L : 0L;
                 break;
-            default:
-                throw new InvalidOperationException("unknown pg " + pg);
         }
         return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "result", "success" }, { "data", data } });
     }
 
     private static string Str(Dictionary<string, object> p, string key)
     {
-        return p.TryGetValue(key, out var v) && v != null ? v.ToString() : "";
+        return p[key].ToString();
     }
 
     private static double ParsePoint(string text)

@@ -10,14 +10,14 @@ namespace GoogleMobileAds.Api
         public override string ToString() { return name; }
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 }
 
 namespace GoogleMobileAds.Api.Mediation
 {
     public abstract class MediationExtras
     {
-        public string[] Placements { get; protected set; } = new string[0];
+        public string[] Placements { get; protected set; }
     }
 }
 

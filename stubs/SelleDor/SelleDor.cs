@@ -8,20 +8,21 @@ namespace SelleDor.Unity
 {
     public static class Constants
     {
-        public enum TargetServer { NEON_DEV, NEON_QA, NEON_REAL }
-        public enum LogLevel { NONE, ERROR, WARNING, INFO, DEBUG }
-        public enum PlatformCode { NONE, GOOGLE, APPLE, FACEBOOK }
+        // Only the members named somewhere; the numbers are the SDK's, as PropertyBuilder sends them.
+        public enum TargetServer { NEON_DEV, NEON_REAL = 2 }
+        public enum LogLevel { DEBUG = 4 }
+        public enum PlatformCode { NONE, FACEBOOK = 3 }
 
         public static class Android
         {
-            public enum Market { GOOGLE_PLAY, ONE_STORE }
-            public enum ScreenOrientation { SENSOR, PORTRAIT, LANDSCAPE }
+            public enum Market { ONE_STORE = 1 }
+            public enum ScreenOrientation { PORTRAIT = 1, LANDSCAPE }
         }
 
         public static class iOS
         {
-            public enum PurchaseVersion { V1, V2 }
-            public enum SupportedScreenOrientation { ALL, PORTRAIT, LANDSCAPE }
+            public enum PurchaseVersion { V2 = 1 }
+            public enum SupportedScreenOrientation { }
         }
     }
 

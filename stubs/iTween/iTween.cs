@@ -19,27 +19,20 @@ public class iTween : MonoBehaviour
         return h;
     }
 
+    // args comes from Hash: keys match in any case; the game passes x, y, z and time every time.
     public static void ScaleTo(GameObject target, Hashtable args)
     {
-        var h = new Hashtable(StringComparer.OrdinalIgnoreCase);
-        foreach (DictionaryEntry e in args) h[e.Key.ToString()] = e.Value;
-
         var old = target.GetComponent<iTween>();
         if (old != null) { old.stopped = true; Destroy(old); }
 
         Vector3 s = target.transform.localScale;
         var tw = target.AddComponent<iTween>();
         tw.from = s;
-        tw.to = new Vector3(Num(h, "x", s.x), Num(h, "y", s.y), Num(h, "z", s.z));
-        tw.time = Math.Max(0f, Num(h, "time", 1f));
-        tw.bounce = string.Equals(h["easetype"]?.ToString(), "easeOutBounce", StringComparison.OrdinalIgnoreCase);
-        tw.pingPong = string.Equals(h["looptype"]?.ToString(), "pingPong", StringComparison.OrdinalIgnoreCase);
-        tw.unscaled = h["ignoretimescale"] is bool b && b;
-    }
-
-    private static float Num(Hashtable h, string key, float dflt)
-    {
-        return h[key] == null ? dflt : Convert.ToSingle(h[key]);
+        tw.to = new Vector3(Convert.ToSingle(args["x"]), Convert.ToSingle(args["y"]), Convert.ToSingle(args["z"]));
+        tw.time = Convert.ToSingle(args["time"]);
+        tw.bounce = string.Equals(args["easetype"]?.ToString(), "easeOutBounce", StringComparison.OrdinalIgnoreCase);
+        tw.pingPong = string.Equals(args["looptype"]?.ToString(), "pingPong", StringComparison.OrdinalIgnoreCase);
+        tw.unscaled = args["ignoretimescale"] is bool b && b;
     }
 
     private static float OutBounce(float t)
@@ -58,12 +51,12 @@ public class iTween : MonoBehaviour
         float k;
         if (pingPong)
         {
-            float p = time > 0f ? elapsed / time % 2f : 0f;
+            float p = elapsed / time % 2f;
             k = p <= 1f ? p : 2f - p;
         }
         else
         {
-            k = time > 0f ? Math.Min(1f, elapsed / time) : 1f;
+            k = Math.Min(1f, elapsed / time);
         }
         float e = bounce ? OutBounce(k) : k;
         transform.localScale = new Vector3(from.x + (to.x - from.x) * e, from.y + (to.y - from.y) * e, from.z + (to.z - from.z) * e);

@@ -76,8 +76,7 @@ namespace UnityEngine
             int startCount = playCount;
             foreach (AnimEvent e in due)
             {
-                try { gameObject.SendMessage(e.function, e.parameter); }
-                catch (Exception ex) { Debug.LogException(ex); }
+                gameObject.SendMessage(e.function, e.parameter);
                 // A callback that replays, disables or deactivates the Animator ends this pass.
                 if (playCount != startCount || !enabled || !gameObject.activeInHierarchy) return;
             }

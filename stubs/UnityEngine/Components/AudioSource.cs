@@ -15,7 +15,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool playOnAwake { get; set; } = false;   // never played by itself here
         public bool isPlaying { get { return playing; } }
 
         public bool mute

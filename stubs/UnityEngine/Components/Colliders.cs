@@ -1,4 +1,4 @@
-// Stand-in for Unity's colliders: Collider (isTrigger, enabled, material; tag comes from Component),
+// Stand-in for Unity's colliders: Collider (isTrigger, material; tag comes from Component),
 // BoxCollider and CapsuleCollider (their shapes, which Physics treats as axis-aligned boxes),
 // PhysicsMaterial (bounciness) and Collision (what OnCollisionEnter receives).
 namespace UnityEngine
@@ -10,7 +10,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public PhysicsMaterial material { get; set; }
 
@@ -36,8 +35,7 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;   // 0 = X, 1 = Y, 2 = Z
+        public float height { get; set; } = 2f;   // along Y
 
         internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 HalfExtents
@@ -45,7 +43,7 @@ namespace UnityEngine
             get
             {
                 float r = Mathf.Abs(radius), h = Mathf.Max(Mathf.Abs(height) * 0.5f, r);
-                return new Vector3(direction == 0 ? h : r, direction == 1 ? h : r, direction == 2 ? h : r);
+                return new Vector3(r, h, r);
             }
         }
     }
@@ -54,7 +52,5 @@ namespace UnityEngine
     {
         internal Collision(Collider other) { collider = other; }
         public Collider collider { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 }

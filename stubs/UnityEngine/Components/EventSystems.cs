@@ -7,18 +7,14 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType
-    {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll,
-        UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
-    }
+    public enum EventTriggerType { PointerDown }
 
     public class EventSystem : MonoBehaviour
     {
         private static EventSystem current_;
         public int pixelDragThreshold = 10;
 
-        // The last EventSystem made current, else the first live one found.
+        // The first live one found, kept while it lives.
         public static EventSystem current
         {
             get
@@ -26,7 +22,6 @@ namespace UnityEngine.EventSystems
                 if (current_ == null) current_ = FindObjectOfType<EventSystem>();
                 return current_;
             }
-            set { current_ = value; }
         }
     }
 
@@ -48,7 +43,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -58,7 +53,7 @@ namespace UnityEngine.EventSystems
         {
             foreach (Entry entry in triggers.ToArray())
             {
-                if (entry.eventID == EventTriggerType.PointerDown && entry.callback != null)
+                if (entry.eventID == EventTriggerType.PointerDown)
                     entry.callback.Invoke(eventData);
             }
         }

@@ -1,12 +1,11 @@
 // Stand-in for Unity's UnityEngine.Physics: a plain step run once a frame by the Host with the
 // scaled delta time. Each Rigidbody on an active object falls (gravity) and moves by its velocity;
 // the colliders on its own object, taken as axis-aligned boxes (rotation and scale ignored), are
-// checked against every other enabled collider on an active object. Triggers send
+// checked against every other collider on an active object. Triggers send
 // OnTriggerEnter/OnTriggerExit(Collider) when an overlap begins/ends; a solid collider met while
 // falling or resting puts the body on top of it and bounces it (the larger bounciness of the two
 // materials; a rebound under 1 unit/s stops it) and sends OnCollisionEnter(Collision) when the
 // contact begins. Messages go to the rigidbody's object.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,7 +32,7 @@ namespace UnityEngine
 
             foreach (Rigidbody rb in bodies)
             {
-                if (rb == null || !rb.gameObject.activeInHierarchy) continue;
+                if (!rb.gameObject.activeInHierarchy) continue;   // deactivated by an earlier body's message
                 if (!contacts.TryGetValue(rb, out Contacts was)) contacts[rb] = was = new Contacts();
                 Step(rb, step, was);
             }
@@ -45,10 +44,7 @@ namespace UnityEngine
             var own = new List<Collider>();
             var others = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
-            {
-                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
                 (c.gameObject == go ? own : others).Add(c);
-            }
 
             Vector3 v = rb.velocity;
             if (rb.useGravity) v.y -= Gravity * step;
@@ -131,9 +127,7 @@ namespace UnityEngine
 
         private static void Send(GameObject go, string message, object value)
         {
-            if (go == null || !go.activeInHierarchy) return;
-            try { go.SendMessage(message, value); }
-            catch (Exception e) { Debug.LogException(e); }
+            if (go.activeInHierarchy) go.SendMessage(message, value);
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's rendering components: Material (named colour properties), Renderer and
-// MeshRenderer (a per-renderer material), ParticleSystem (a marker component) and TextMesh (text).
+// Stand-in for Unity's rendering components: Material (named colour properties), MeshRenderer (a
+// per-renderer material), ParticleSystem (a marker component) and TextMesh (text).
 // Nothing is drawn; they keep the state the game reads back.
 using System.Collections.Generic;
 
@@ -11,20 +11,17 @@ namespace UnityEngine
 
         public Material() { }   // stand-in only: Unity makes materials from a Shader
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.white; }
         public void SetColor(string name, Color value) { colors[name] = value; }
     }
 
-    public class Renderer : Component
+    public class MeshRenderer : Component
     {
         // Each renderer has its own material (Instantiate copies it with the renderer), as Unity's
         // .material gives each renderer its own instance.
         private Material material_;
         public Material material { get { return material_ ?? (material_ = new Material()); } set { material_ = value; } }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class ParticleSystem : Component { }
 

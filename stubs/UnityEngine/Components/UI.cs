@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI widgets: Graphic (colour), Text, Image (sprite, fill),
-// Selectable, Button (onClick), Toggle (isOn firing onValueChanged on a change), ScrollRect and
+// Button, Toggle (interactable; isOn firing onValueChanged on a change), ScrollRect and
 // GridLayoutGroup. They hold state only; nothing is drawn.
 using System;
 using UnityEngine.Events;
@@ -18,7 +18,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
 
         private float fillAmount_ = 1f;
         public Sprite sprite { get; set; }
@@ -26,26 +26,16 @@ namespace UnityEngine.UI
         public float fillAmount { get { return fillAmount_; } set { fillAmount_ = Mathf.Clamp01(value); } }
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
+    public class Button : MonoBehaviour { }
 
-    public class Button : Selectable
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
-
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool isOn_;
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public bool interactable { get; set; } = true;
 
         public bool isOn
         {

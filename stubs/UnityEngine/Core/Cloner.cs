@@ -14,17 +14,12 @@ namespace UnityEngine
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly StubAssembly = typeof(Object).Assembly;
 
+        // The game instantiates GameObjects only (prefabs and objects of its scenes).
         internal static Object Instantiate(Object original, Transform parent)
         {
             if ((object)original == null || original.destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            var srcGo = original as GameObject ?? (original as Component)?.go;
-            if (srcGo == null)
-            {
-                var copy = (Object)ShallowCopy(original);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var srcGo = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var rootClone = CreateTree(srcGo, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
@@ -38,7 +33,7 @@ namespace UnityEngine
             }
             else { tr.lp = srcGo.tr.position; tr.lr = srcGo.tr.rotation; }
             if (rootClone.Live && !Host.Building && rootClone.activeInHierarchy) Lifecycle.Activate(rootClone);
-            return original is GameObject ? rootClone : (Object)map[original];
+            return rootClone;
         }
 
         // Objects and empty components (constructors run, no lifecycle), children in order.
@@ -48,7 +43,6 @@ namespace UnityEngine
             map[src] = go;
             foreach (var c in src.components)
             {
-                if (c.destroyed) continue;
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 go.Attach(copy);
                 map[c] = copy;
@@ -104,7 +98,7 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || v is decimal || (t.IsValueType && !HasReferences(t))) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && !HasReferences(t))) return v;
             if (!t.IsValueType && map.TryGetValue(v, out var done)) return done;
             if (v is Array a)
             {
@@ -147,14 +141,6 @@ namespace UnityEngine
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!f.FieldType.IsPrimitive && !f.FieldType.IsEnum && (!f.FieldType.IsValueType || HasReferences(f.FieldType))) r = true;
             return refCache[t] = r;
-        }
-
-        static object ShallowCopy(object src)
-        {
-            var copy = RuntimeHelpers.GetUninitializedObject(src.GetType());
-            for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(Fields)) f.SetValue(copy, f.GetValue(src));
-            return copy;
         }
     }
 }

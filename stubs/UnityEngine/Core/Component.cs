@@ -9,20 +9,18 @@ namespace UnityEngine
         internal GameObject go;
         internal bool awoken, started, enabledCalled;
 
-        internal override string GetName() { return go != null ? go.name : base.GetName(); }
-        internal override void SetName(string value) { if (go != null) go.name = value; else base.SetName(value); }
+        // Every component is attached to its object as soon as it is made.
+        internal override string GetName() { return go.name; }
+        internal override void SetName(string value) { go.name = value; }
 
         public GameObject gameObject { get { return go; } }
-        public Transform transform { get { return go?.tr; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public Transform transform { get { return go.tr; } }
+        public string tag { get { return go.tag; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
         // Host hooks for engine components (all run inside the host's try/catch):
-        internal virtual void EngineAwake() { }     // first activation (or AddComponent on an active object)
-        internal virtual void EngineOnEnable() { }  // becomes active and enabled (after EngineAwake)
-        internal virtual void EngineOnDisable() { } // stops being active and enabled (also before destroy)
-        internal virtual void EngineOnDestroy() { } // destroyed at the end of a frame (only if awoken)
+        internal virtual void EngineOnEnable() { }  // becomes active and enabled (after Awake)
         internal virtual void EngineUpdate() { }    // frame step 5, on active (and enabled) components
         internal virtual bool IsEnabled { get { return true; } }
     }

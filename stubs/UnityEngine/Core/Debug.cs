@@ -11,19 +11,13 @@ namespace UnityEngine
 
         public static void Log(object message) { Print(message?.ToString() ?? "Null"); }
         public static void LogFormat(string format, params object[] args) { Print(string.Format(format, args)); }
-        public static void LogWarning(object message) { Print("[warning] " + (message?.ToString() ?? "Null")); }
         public static void LogError(object message) { errors++; Print("[error] " + (message?.ToString() ?? "Null")); }
         public static void LogErrorFormat(string format, params object[] args) { errors++; Print("[error] " + string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
             errors++;
-            Print("[error] " + exception.GetType().FullName + ": " + exception.Message.Replace('\n', ' ') + " | " + FirstFrame(exception));
-        }
-        static string FirstFrame(Exception e)
-        {
-            var st = e.StackTrace;
-            if (st == null) return "";
-            return st.Split('\n')[0].Trim();
+            Print("[error] " + exception.GetType().FullName + ": " + exception.Message.Replace('\n', ' ') + " | "
+                + exception.StackTrace.Split('\n')[0].Trim());
         }
     }
 }

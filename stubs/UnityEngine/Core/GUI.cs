@@ -2,7 +2,7 @@
 // TextAnchor: nothing is drawn; label texts drawn in a frame are recorded in Host.GuiLabels.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState
     {
@@ -13,13 +13,12 @@ namespace UnityEngine
     {
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
     }
 
     public static class GUI
     {
         public static void Box(Rect position, string text) { if (!string.IsNullOrEmpty(text)) Host.GuiLabels.Add(text); }
-        public static void Label(Rect position, string text) { Host.GuiLabels.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Host.GuiLabels.Add(text); }
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
         public bool activeInHierarchy
         {
@@ -53,13 +52,9 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        // Never called for a Transform type: an object gets its Transform or RectTransform when made.
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type == typeof(RectTransform) && !(tr is RectTransform)) tr.ReplaceWithRect();
-                return tr;
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (Live && !Host.Building && activeInHierarchy) Lifecycle.Wake(c);
@@ -75,7 +70,7 @@ namespace UnityEngine
         }
 
         // Calls methodName (public or private, with 0 or 1 parameter) on every MonoBehaviour of this object.
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             foreach (var c in components.ToArray())
             {

@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>(); // live objects in creation order
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
-        static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> destroys = new List<Object>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly Dictionary<string, Func<GameObject>> prefabBuilders = new Dictionary<string, Func<GameObject>>();
         static SceneData buildingScene;
@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
         public static void RegisterPrefab(string path, Func<GameObject> build) { prefabBuilders[path] = build; }
-        internal static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
-        internal static IEnumerable<string> PrefabPaths() { return prefabBuilders.Keys; }
 
         public static void Reset()
         {
@@ -43,7 +41,7 @@ namespace UnityEngine
             Resources.Reset();
             PlayerPrefs.Reset();
             Time.Reset();
-            Input.Reset();
+            Input.EndFrame();
             GuiLabels.Clear();
             Debug.errors = 0;
             QuitRequested = false;
@@ -139,12 +137,11 @@ namespace UnityEngine
 
         static void RunDestroys()
         {
-            for (int round = 0; round < 10; round++)
+            for (int round = 0; round < 10 && destroys.Count > 0; round++)
             {
-                var due = destroys.FindAll(d => d.Value <= Time.timeD + 1e-5);
-                if (due.Count == 0) break;
-                destroys.RemoveAll(d => d.Value <= Time.timeD + 1e-5);
-                foreach (var d in due) Lifecycle.DestroyNow(d.Key);
+                var due = destroys.ToArray();
+                destroys.Clear();
+                foreach (var d in due) Lifecycle.DestroyNow(d);
             }
         }
 
@@ -159,18 +156,12 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.target == mb);
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
-        {
-            if ((object)obj == null || obj.destroyed) return;
-            destroys.Add(new KeyValuePair<Object, double>(obj, Time.timeD + Math.Max(0f, t)));
-        }
+        internal static void ScheduleDestroy(Object obj) { destroys.Add(obj); }   // DestroyNow skips null and destroyed
 
+        // Called on root GameObjects only.
         internal static void MoveToDontDestroy(Object target)
         {
-            var go = target as GameObject ?? (target as Component)?.go;
-            if (go == null || go.isAsset) return;
-            if (go.tr.par != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
-            go.sceneData = SceneManager.DontDestroyScene();
+            ((GameObject)target).sceneData = SceneManager.DontDestroyScene();
         }
 
         internal static void Register(GameObject go)

@@ -2,7 +2,6 @@
 // (Awake, OnEnable, Start, ...) by reflection, runs activation/deactivation of hierarchies and catches
 // every callback's exception (logged with Debug.LogException, the frame goes on).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -43,7 +42,7 @@ namespace UnityEngine
         internal static void Call(Action action)
         {
             try { action(); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             catch (Exception e) { Debug.LogException(e); }
         }
 
@@ -52,11 +51,7 @@ namespace UnityEngine
             if (!(c is MonoBehaviour mb) || c.destroyed) return;
             var m = Find(c.GetType(), name, oneParam);
             if (m == null) return;
-            Call(() =>
-            {
-                var r = m.Invoke(mb, oneParam ? new[] { arg } : null);
-                if (r is IEnumerator routine) mb.StartCoroutine(routine); // e.g. IEnumerator Start()
-            });
+            Call(() => m.Invoke(mb, oneParam ? new[] { arg } : null));
         }
 
         // Awake (once) then OnEnable; for a component of a live object active in the hierarchy.
@@ -65,7 +60,6 @@ namespace UnityEngine
             if (!c.awoken)
             {
                 c.awoken = true;
-                Call(c.EngineAwake);
                 Message(c, "Awake");
             }
             if (!c.destroyed && c.IsEnabled && !c.enabledCalled && c.go.activeInHierarchy && !c.go.destroyed)
@@ -81,7 +75,6 @@ namespace UnityEngine
             if (!c.enabledCalled) return;
             c.enabledCalled = false;
             Message(c, "OnDisable");
-            Call(c.EngineOnDisable);
         }
 
         internal static void ActiveChanged(GameObject go, bool was)
@@ -127,9 +120,8 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
                 Sleep(c);
-                if (c.awoken) { Call(c.EngineOnDestroy); Message(c, "OnDestroy"); }
+                if (c.awoken) Message(c, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 if (c is MonoBehaviour mb) Host.ForgetBehaviour(mb);
@@ -142,7 +134,7 @@ namespace UnityEngine
             if (go.activeInHierarchy && go.Live) Deactivate(go);
             foreach (var c in go.components.ToArray())
             {
-                if (c.awoken) { Call(c.EngineOnDestroy); Message(c, "OnDestroy"); }
+                if (c.awoken) Message(c, "OnDestroy");
                 c.destroyed = true;
                 if (c is MonoBehaviour mb) Host.ForgetBehaviour(mb);
             }

@@ -10,7 +10,7 @@ namespace UnityEngine
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Max(params float[] values)
         {
-            float m = values.Length > 0 ? values[0] : 0f;
+            float m = values[0];
             foreach (var v in values) if (v > m) m = v;
             return m;
         }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour (base of game scripts: coroutines, Invoke by name) and
-// the coroutine types YieldInstruction, Coroutine, WaitForSeconds.
-using System;
+// the coroutine types Coroutine and WaitForSeconds (a routine yields WaitForSeconds or null).
 using System.Collections;
 
 namespace UnityEngine
@@ -9,8 +8,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
-            if (go == null || !go.activeInHierarchy || destroyed)
+            if (!go.activeInHierarchy || destroyed)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
@@ -23,62 +21,41 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.owner == this) routine.done = true;
+            routine.done = true;
         }
 
         // Calls the method (public or private, no parameter) after time seconds of scaled time.
         public void Invoke(string methodName, float time)
         {
-            var m = Lifecycle.Find(GetType(), methodName);
-            if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-            Host.invokes.Add(new Host.PendingInvoke { target = this, method = m, at = Time.timeD + Math.Max(0f, time) });
+            Host.invokes.Add(new Host.PendingInvoke { target = this, method = Lifecycle.Find(GetType(), methodName), at = Time.timeD + time });
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         readonly IEnumerator routine;
         internal bool done;
         internal int lastStepFrame = -1;
-        Coroutine waitCo;          // a nested coroutine this one waits for
         double waitUntil = -1;     // scaled time
-        AsyncOperation waitOp;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
-        internal bool Ready
-        {
-            get
-            {
-                if (waitCo != null) return waitCo.done;
-                if (waitOp != null) return waitOp.isDone;
-                if (waitUntil >= 0) return Time.timeD + 1e-5 >= waitUntil;
-                return true;
-            }
-        }
+        internal bool Ready { get { return Time.timeD + 1e-5 >= waitUntil; } }
 
-        // Runs the routine to its next yield and records what it waits for.
+        // Runs the routine to its next yield and records how long it waits.
         internal void Step()
         {
             lastStepFrame = Time.frameCount;
-            waitCo = null; waitOp = null; waitUntil = -1;
+            waitUntil = -1;
             bool more = false;
             Lifecycle.Call(() => more = routine.MoveNext());
             if (!more || done) { done = true; return; }
-            switch (routine.Current)
-            {
-                case WaitForSeconds w: waitUntil = Time.timeD + w.seconds; break;
-                case Coroutine c: waitCo = c; break;
-                case IEnumerator e: waitCo = owner.StartCoroutine(e); break;
-                case AsyncOperation op: waitOp = op; break;
-            }
+            if (routine.Current is WaitForSeconds w) waitUntil = Time.timeD + w.seconds;
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

@@ -30,14 +30,12 @@ namespace UnityEngine
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         { return (T)Cloner.Instantiate(original, parent); }
 
-        // Marks the object for destruction at the end of the frame (after t seconds of scaled time if t > 0).
-        public static void Destroy(Object obj, float t = 0f) { Host.ScheduleDestroy(obj, t); }
+        // Marks the object for destruction at the end of the frame.
+        public static void Destroy(Object obj) { Host.ScheduleDestroy(obj); }
 
         // Moves the root of the object's hierarchy into the scene that survives scene loads.
         public static void DontDestroyOnLoad(Object target) { Host.MoveToDontDestroy(target); }

@@ -11,7 +11,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
         }
         static Store store;
 
@@ -22,7 +21,7 @@ namespace UnityEngine
             {
                 if (store != null) return store;
                 var f = FilePath;
-                store = File.Exists(f) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(f)) ?? new Store() : new Store();
+                store = File.Exists(f) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(f)) : new Store();
                 return store;
             }
         }
@@ -30,11 +29,9 @@ namespace UnityEngine
         internal static void SaveIfLoaded() { if (store != null) Save(); }
 
         public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { Data.strings.Remove(key); Data.ints[key] = value; }
-        public static bool HasKey(string key) { return Data.strings.ContainsKey(key) || Data.ints.ContainsKey(key); }
-        public static void DeleteKey(string key) { Data.strings.Remove(key); Data.ints.Remove(key); }
+        public static void SetString(string key, string value) { Data.strings[key] = value; }
+        public static bool HasKey(string key) { return Data.strings.ContainsKey(key); }
+        public static void DeleteKey(string key) { Data.strings.Remove(key); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, new JsonSerializerOptions { WriteIndented = true })); }
     }
 }

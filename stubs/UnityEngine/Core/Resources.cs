@@ -33,25 +33,18 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
-        // Every asset of type T directly in the folder (or the single asset at that path).
+        // Every asset of type T among the files directly in the folder (the game loads sprites only).
         public static T[] LoadAll<T>(string path) where T : Object
         {
             var found = new List<T>();
-            string dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-            {
-                var names = new SortedSet<string>(StringComparer.Ordinal);
-                foreach (var f in Directory.GetFiles(dir)) names.Add(Path.GetFileNameWithoutExtension(f));
-                foreach (var key in Host.PrefabPaths())
-                    if (Path.GetDirectoryName(key)?.Replace('\\', '/') == path.TrimEnd('/')) names.Add(Path.GetFileName(key));
-                foreach (var n in names)
-                    if (Load(path.TrimEnd('/') + "/" + n) is T t) found.Add(t);
-            }
-            else if (Load(path) is T single) found.Add(single);
+            var names = new SortedSet<string>(StringComparer.Ordinal);
+            foreach (var f in Directory.GetFiles(Path.Combine(Root, path))) names.Add(Path.GetFileNameWithoutExtension(f));
+            foreach (var n in names)
+                if (Load(path + "/" + n) is T t) found.Add(t);
             return found.ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 
         static Object FromFile(string file, string path)
         {
@@ -65,18 +58,13 @@ namespace UnityEngine
             return null;
         }
 
+        // The data chunk's size over the header's byte rate (the game's WAV files are well formed).
         static float WavLength(string file)
         {
-            try
-            {
-                var b = File.ReadAllBytes(file);
-                int byteRate = BitConverter.ToInt32(b, 28);
-                for (int i = 12; i + 8 <= b.Length; i += 8 + BitConverter.ToInt32(b, i + 4))
-                    if (b[i] == 'd' && b[i + 1] == 'a' && b[i + 2] == 't' && b[i + 3] == 'a')
-                        return byteRate > 0 ? (float)BitConverter.ToInt32(b, i + 4) / byteRate : 1f;
-            }
-            catch (Exception) { }
-            return 1f;
+            var b = File.ReadAllBytes(file);
+            int i = 12;
+            while (!(b[i] == 'd' && b[i + 1] == 'a' && b[i + 2] == 't' && b[i + 3] == 'a')) i += 8 + BitConverter.ToInt32(b, i + 4);
+            return (float)BitConverter.ToInt32(b, i + 4) / BitConverter.ToInt32(b, 28);
         }
     }
 

@@ -6,10 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -28,7 +25,6 @@ namespace UnityEngine.SceneManagement
         internal SceneData data;
         public string name { get { return data?.name; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager
@@ -53,11 +49,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            if (!Host.HasScene(sceneName))
-            {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
             var scene = new SceneData { name = sceneName };
             scenes.Add(scene);
             pending.Add(() =>
@@ -81,13 +72,9 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene { data = active }; }
 
+        // The game names loaded scenes only.
         public static bool SetActiveScene(Scene scene)
         {
-            if (!scene.isLoaded || !scenes.Contains(scene.data))
-            {
-                Debug.LogError("SceneManager.SetActiveScene failed; scene '" + scene.name + "' is not loaded and therefore cannot be set active");
-                return false;
-            }
             active = scene.data;
             return true;
         }
@@ -95,10 +82,8 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             var s = GetSceneByName(sceneName).data;
-            if (s == null) { Debug.LogError("Scene to unload is invalid"); return null; }
-            var op = new AsyncOperation();
-            pending.Add(() => { Unload(s); op.isDone = true; });
-            return op;
+            pending.Add(() => Unload(s));
+            return new AsyncOperation();
         }
 
         static void Unload(SceneData s)

@@ -11,11 +11,7 @@ namespace UnityEngine
         public static float time { get { return (float)timeD; } }
         public static float realtimeSinceStartup { get { return (float)realtimeD; } }
         public static int frameCount { get; internal set; }
-        public static float timeScale
-        {
-            get { return scale; }
-            set { if (value < 0f) Debug.LogError("Time.timeScale can't be negative"); else scale = value; }
-        }
+        public static float timeScale { get { return scale; } set { scale = value; } }
 
         internal static void Advance()
         {

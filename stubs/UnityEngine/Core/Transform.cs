@@ -29,7 +29,7 @@ namespace UnityEngine
             get { return par == null ? lr : par.rotation * lr; }
             set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         internal Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -47,13 +47,12 @@ namespace UnityEngine
         // Rotation by Euler angles (degrees) in local space.
         public void Rotate(float xAngle, float yAngle, float zAngle) { lr = lr * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
-        public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        public Transform parent { get { return par; } }
+
+        // Keeps the world position, rotation and scale.
+        public void SetParent(Transform p)
         {
             if ((object)p == par) return;
-            for (var t = p; t != null; t = t.par)
-                if (t == this) { Debug.LogError("SetParent: a transform can't be parented under itself"); return; }
             Vector3 wp = position, wsc = lossyScale; Quaternion wr = rotation;
             bool wasActive = go.activeInHierarchy;
             var oldScene = go.SceneOf();
@@ -61,12 +60,9 @@ namespace UnityEngine
             par = p;
             if (p != null) p.kids.Add(this);
             else go.sceneData = oldScene;
-            if (worldPositionStays)
-            {
-                position = wp; rotation = wr;
-                var ps = p == null ? Vector3.one : p.lossyScale;
-                ls = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
-            }
+            position = wp; rotation = wr;
+            var ps = p == null ? Vector3.one : p.lossyScale;
+            ls = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
             Lifecycle.ActiveChanged(go, wasActive);
         }
 
@@ -90,18 +86,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 
         internal Transform root { get { return par == null ? this : par.root; } }
-
-        // AddComponent<RectTransform>() / new GameObject(name, typeof(RectTransform)) on a plain Transform.
-        internal void ReplaceWithRect()
-        {
-            var rt = new RectTransform { lp = lp, lr = lr, ls = ls, par = par, kids = kids };
-            if (par != null) par.kids[par.kids.IndexOf(this)] = rt;
-            foreach (var k in kids) k.par = rt;
-            go.components.Remove(this);
-            go.Attach(rt);
-            rt.awoken = awoken; rt.enabledCalled = enabledCalled;
-            destroyed = true;
-        }
     }
 
     public class RectTransform : Transform
