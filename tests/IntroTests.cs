@@ -74,8 +74,22 @@ public class IntroTests
             g.Do("wait 1");
             g.Do("back");
             Assert.False(lobby_quit.gameObject.activeSelf);
-            g.Do("back");
+            var setting = (SettingDlg)Object.FindObjectsOfType(typeof(SettingDlg), true)[0];
+            g.Do("press SettingDlg.show_dlg");
             g.Do("wait 1");
+            g.Do("back");   // an open menu closes
+            Assert.False(setting.gameObject.activeSelf);
+            GOS_Helper.Instance.ShowPopup_MoreGame();
+            g.Do("back");   // the more-games popup closes first
+            Assert.False(GOS_Helper.Instance.isShowMoreGame);
+            Assert.False(lobby_quit.gameObject.activeSelf);
+
+            var pause = (PauseDlg)Object.FindObjectsOfType(typeof(PauseDlg), true)[0];
+            g.Do("press InGameUIMgr.on_btn_start_play");
+            g.Do("wait 0.5");
+            g.Do("back");   // during a run: the pause dialog
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
             g.Do("press QuitDlg.on_btn_yes");
             Assert.True(Host.QuitRequested);
             Assert.Equal(0, Host.ErrorCount);

@@ -174,7 +174,13 @@ public class ResultTests
             string shown = g.Do("show");
             foreach (string name in new[] { "Classic", "Speedy", "Banana", "Duck", "Pirate" })
                 Assert.Contains("txt_desc: " + name, shown);
-            Assert.Equal(4, Count(shown, "txt_desc: LEVEL"));
+            Assert.Equal(5, Count(shown, "txt_desc: LEVEL"));
+
+            Data.user_.speed_accel_ = 40f;      // a run past level 8, whose reward is the tenth boat
+            g.PerfectRun();
+            Assert.True(g.WaitFor(() => g.State == eGameState.kResult));
+            Assert.Equal(10, Data.game_.skin_list.Count);
+            Assert.Contains("[achievement] unlock YOUR_ACHIEVEMENT_ID_SKIN_10", g.Log());
             Assert.Equal(0, Host.ErrorCount);
         }
     }
