@@ -26,13 +26,8 @@ public static class SoundData
 
     public static void preacache_sound()
     {
-        // Kept in the manager's clip cache when it exists (InGameMgr.Start makes it first).
+        // Kept in the manager's clip cache (InGameMgr.Start makes the manager first).
         foreach (string path in SOUND_PATHS)
-        {
-            if (null != SoundManager.s_Inst)
-                SoundManager.s_Inst.get_clip(path);
-            else if (null == Resources.Load<AudioClip>(path))
-                Debug.LogErrorFormat("Sound Load Failed! - {0}", path);
-        }
+            SoundManager.s_Inst.get_clip(path);
     }
 }

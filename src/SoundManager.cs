@@ -12,14 +12,8 @@ public class SoundManager : MonoBehaviour
     private const float BGM_VOLUME = 0.5f;
     private const string BGM_NODE_NAME = "BGM";
 
-    private class PlayingSound
-    {
-        public AudioSource source_;
-        public float end_time_;         // realtime end of a non-looping clip; 0 for a loop
-    }
-
     private Dictionary<string, AudioClip> clips_ = new Dictionary<string, AudioClip>();
-    private Dictionary<string, PlayingSound> effects_ = new Dictionary<string, PlayingSound>();
+    private Dictionary<string, AudioSource> effects_ = new Dictionary<string, AudioSource>();
     private List<string> remove_ids_ = new List<string>();
     private AudioSource bgm_ = null;
     private int next_id_ = 0;
@@ -52,15 +46,14 @@ public class SoundManager : MonoBehaviour
     void Update()
     {
         // Drops effects that ended, and those whose object went away with its parent.
-        foreach (KeyValuePair<string, PlayingSound> pair in effects_)
+        foreach (KeyValuePair<string, AudioSource> pair in effects_)
         {
-            AudioSource source = pair.Value.source_;
+            AudioSource source = pair.Value;
             if (null == source)
             {
                 remove_ids_.Add(pair.Key);
             }
-            else if (false == source.loop &&
-                (false == source.isPlaying || Time.realtimeSinceStartup > pair.Value.end_time_))
+            else if (false == source.loop && false == source.isPlaying)
             {
                 Destroy(source.gameObject);
                 remove_ids_.Add(pair.Key);
@@ -106,15 +99,15 @@ public class SoundManager : MonoBehaviour
 
     public void StopSound(string _id)
     {
-        PlayingSound data = null;
-        if (string.IsNullOrEmpty(_id) || false == effects_.TryGetValue(_id, out data))
+        AudioSource source = null;
+        if (string.IsNullOrEmpty(_id) || false == effects_.TryGetValue(_id, out source))
             return;
 
         effects_.Remove(_id);
-        if (null != data.source_)
+        if (null != source)
         {
-            data.source_.Stop();
-            Destroy(data.source_.gameObject);
+            source.Stop();
+            Destroy(source.gameObject);
         }
     }
 
@@ -161,10 +154,10 @@ public class SoundManager : MonoBehaviour
         if (null != bgm_ && bgm_.mute != _mute)
             bgm_.mute = _mute;
 
-        foreach (PlayingSound data in effects_.Values)
+        foreach (AudioSource source in effects_.Values)
         {
-            if (null != data.source_ && data.source_.mute != _mute)
-                data.source_.mute = _mute;
+            if (null != source && source.mute != _mute)
+                source.mute = _mute;
         }
     }
 
@@ -190,11 +183,7 @@ public class SoundManager : MonoBehaviour
             source.mute = true;
         source.Play();
 
-        PlayingSound data = new PlayingSound();
-        data.source_ = source;
-        // A little slack past the clip's length; isPlaying normally ends it first.
-        data.end_time_ = (_loop) ? 0f : Time.realtimeSinceStartup + clip.length + 0.1f;
-        effects_.Add(id, data);
+        effects_.Add(id, source);
 
         return id;
     }

@@ -9,7 +9,6 @@ public static class Util
 {
     private const string SAVE_FILE_EXT = ".dat";
 
-    private const long ONE_THOUSAND = 1000;
     private const long ONE_MILLION = 1000000;
     private const long ONE_BILLION = 1000000000;
 
@@ -99,21 +98,15 @@ public static class Util
     /// </summary>
     public static string get_limit_nick(string _nick, int _limit)
     {
-        if (string.IsNullOrEmpty(_nick))
-            return string.Empty;
-
         if (_limit >= _nick.Length)
             return _nick;
-
-        if (2 >= _limit)
-            return _nick.Substring(0, Mathf.Max(0, _limit));
 
         return _nick.Substring(0, _limit - 2) + "..";
     }
 
     /// <summary>
     /// Gold as text: "12,345" below a million, then "1.2M" and "3.4B" (one decimal, cut not
-    /// rounded). _begin_k starts the short form from a thousand instead ("12.3K").
+    /// rounded). Every caller passes _begin_k false.
     /// </summary>
     public static string GetDisplayGoldBeginM(long _gold, bool _begin_k)
     {
@@ -124,8 +117,6 @@ public static class Util
             return sign + get_short_number(abs_gold, ONE_BILLION, "B");
         if (ONE_MILLION <= abs_gold)
             return sign + get_short_number(abs_gold, ONE_MILLION, "M");
-        if (_begin_k && ONE_THOUSAND <= abs_gold)
-            return sign + get_short_number(abs_gold, ONE_THOUSAND, "K");
 
         return _gold.ToString("#,0", CultureInfo.InvariantCulture);
     }

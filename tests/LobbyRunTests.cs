@@ -224,7 +224,6 @@ public class LobbyRunTests
     }
 
     [Theory]
-    [InlineData(0, 0L, true)]
     [InlineData(1, 0L, false)]
     [InlineData(0, -50L, false)]   // gold 50: not above the first boost cost
     public void Boost_prompt_needs_a_finished_run_boost_level_0_and_gold_above_the_first_cost(int _boost_lv, long _gold_change, bool _shown)

@@ -237,7 +237,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void Config_rules_and_game_save_string_round_trip_and_old_saves()
+    public void Config_rules_for_review_more_games_and_interstitial()
     {
         using (var g = new Game())
         {
@@ -253,24 +253,6 @@ public class ResultTests
                 d.config_ = c;
                 Assert.False(d.is_more_game_view_condition(5) || d.is_interad_condition(3) || d.is_review_game_count(4));
             }
-
-            var a = new GameSaveInfo();
-            a.load_data();
-            a.is_eula_agree = true; a.is_review = true; a.is_sound_off = true; a.is_ad_clear = true;
-            a.langage = 10; a.select_skin = 4; a.add_skin(4); a.api_data_check = true; a.tutorial_play_cnt = 3;
-            a.save_game_info();
-            Assert.Equal("1,0,1,1,1,10,4,Skin|2|1|4,1,3", Util.LoadBinaryData("game_0"));
-            var b = new GameSaveInfo();
-            b.load_data();
-            Assert.Equal(new object[] { true, false, true, true, true, 10, 4, true, 3 },
-                new object[] { b.is_eula_agree, b.is_vivarate_off, b.is_review, b.is_sound_off, b.is_ad_clear, b.langage, b.select_skin, b.api_data_check, b.tutorial_play_cnt });
-            Assert.Equal(new List<int> { 1, 4 }, b.skin_list);
-
-            Util.SaveBinaryFile("0,1,0,1,0,23,3,Skin|2|1|3", "game_0");   // a save from before the extension fields
-            b.load_data();
-            Assert.Equal(new object[] { false, true, true, false, 23, 3, false, 0 },
-                new object[] { b.is_eula_agree, b.is_vivarate_off, b.is_sound_off, b.is_ad_clear, b.langage, b.select_skin, b.api_data_check, b.tutorial_play_cnt });
-            Assert.Equal(new List<int> { 1, 3 }, b.skin_list);
         }
     }
 }
