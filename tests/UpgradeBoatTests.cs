@@ -112,23 +112,24 @@ public class UpgradeBoatTests
             Assert.Equal(79, User.gold);
             Assert.Equal(0, User.speed_lv);
 
-            AddGold(g, 2480 - 79);   // 80 + 200 + 400 + 700 + 1100: exactly up to the last row
-            for (int i = 0; i < 5; i++)
+            AddGold(g, 7330 - 79);   // the ten costs of the speed table: exactly up to the last row
+            for (int i = 0; i < 10; i++)
             {
                 g.Do("press UpgradeContentsUI.on_btn_tab 0");
                 Assert.True(UpgradeEnabled);
                 g.Do("press UpgradeContentsUI.on_btn_contents_lv_up");
             }
             Assert.Equal(0, User.gold);
-            Assert.Equal(5, User.speed_lv);
+            Assert.Equal(10, User.speed_lv);
+            Assert.Contains("[achievement] unlock ACHIEVEMENT_ID_CONTENT_LV_10", g.Log());
             AddGold(g, 1000);
             g.Do("press UpgradeContentsUI.on_btn_tab 0");
-            Assert.Equal("Speed [5]", Txt(UpUi, "txt_desc_main"));
+            Assert.Equal("Speed [10]", Txt(UpUi, "txt_desc_main"));
             Assert.Equal("MAX", Txt(UpUi, "txt_desc_opt"));
             Assert.False(UpgradeEnabled);
             g.Do("press UpgradeContentsUI.on_btn_contents_lv_up");
             Assert.Equal(1000, User.gold);
-            Assert.Equal(5, User.speed_lv);
+            Assert.Equal(10, User.speed_lv);
             Assert.Equal(0, Host.ErrorCount);
         }
     }
