@@ -44,7 +44,7 @@ namespace Example
                     Host.Frame();
                     break;
                 case "press":
-                    if (w.Length < 2) output.WriteLine("usage: press Type.method [arg]");
+                    if (w.Length < 2) output.WriteLine(PressUsage);
                     else Press(w[1], w.Length > 2 ? w[2] : null, output);
                     break;
                 case "back":
@@ -79,12 +79,21 @@ namespace Example
             Host.Frame();
         }
 
-        /// <summary>What a button wired to Type.method does when clicked, then one frame.</summary>
+        const string PressUsage = "usage: press Type[#N].method [arg]";
+
+        /// <summary>What a button wired to Type.method does when clicked, then one frame; Type#N picks the Nth active one (from 1).</summary>
         static void Press(string target, string arg, TextWriter output)
         {
             int dot = target.LastIndexOf('.');
-            if (dot <= 0 || dot == target.Length - 1) { output.WriteLine("usage: press Type.method [arg]"); return; }
+            if (dot <= 0 || dot == target.Length - 1) { output.WriteLine(PressUsage); return; }
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            int nth = 0, hash = typeName.IndexOf('#');
+            if (hash >= 0)
+            {
+                if (!int.TryParse(typeName.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) || nth < 1)
+                { output.WriteLine(PressUsage); return; }
+                typeName = typeName.Substring(0, hash);
+            }
 
             Type type = FindType(typeName);
             if (type == null || !typeof(Component).IsAssignableFrom(type)) { output.WriteLine("press: unknown type " + typeName); return; }
@@ -95,8 +104,9 @@ namespace Example
             if (method == null) { output.WriteLine("press: unknown method " + target); return; }
 
             UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(type, true);
-            Component comp = found.OfType<Component>().FirstOrDefault(c => c.gameObject.activeInHierarchy)
-                ?? found.OfType<Component>().FirstOrDefault();
+            Component[] active = found.OfType<Component>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+            if (nth > active.Length) { output.WriteLine(PressUsage + ": there are " + active.Length + " active " + typeName); return; }
+            Component comp = nth > 0 ? active[nth - 1] : active.FirstOrDefault() ?? found.OfType<Component>().FirstOrDefault();
             if (comp == null) { output.WriteLine("press: no " + typeName + " in the scene"); return; }
 
             object[] args = new object[0];
@@ -143,10 +153,15 @@ namespace Example
             return false;
         }
 
-        /// <summary>What the screen shows: texts, gauge fills, GUI labels, the game state.</summary>
+        /// <summary>What the screen shows: open panels, texts, gauge fills, GUI labels, the game state.</summary>
         static void Show(TextWriter output)
         {
             var inv = CultureInfo.InvariantCulture;
+            foreach (GameObject canvas in UnityEngine.Object.FindObjectsOfType<GameObject>())
+                if (canvas.name == "Canvas")
+                    for (int i = 0; i < canvas.transform.childCount; i++)
+                        if (canvas.transform.GetChild(i).gameObject.activeInHierarchy)
+                            output.WriteLine("panel " + canvas.transform.GetChild(i).gameObject.name);
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
                     output.WriteLine("text " + t.gameObject.name + ": " + t.text);

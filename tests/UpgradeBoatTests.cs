@@ -86,15 +86,18 @@ public class UpgradeBoatTests
             Assert.Equal("Speedy", Txt(Cell(1).transform, "txt_desc"));
             Assert.Equal(2, JsonDataMgr.inst_.game_.select_skin);
             Assert.Equal("boat_02(Clone)", InGameMgr.inst_.boat.boat_ani.gameObject.name);
-            Cell(0).on_btn_selected_self();
+            g.Do("press BoatItemUIData#1.on_btn_selected_self");
             Assert.True(On(Cell(0).transform, "equip"));
             Assert.False(On(Cell(1).transform, "equip"));
             Assert.Equal("boat_01(Clone)", InGameMgr.inst_.boat.boat_ani.gameObject.name);
+            g.Do("press BoatItemUIData#2.on_btn_selected_self");
+            Assert.False(On(Cell(0).transform, "equip"));
+            Assert.True(On(Cell(1).transform, "equip"));
 
             g.Launch();
             g.ToLobby();
-            Assert.Equal(1, JsonDataMgr.inst_.game_.select_skin);
-            Assert.Equal("boat_01(Clone)", InGameMgr.inst_.boat.boat_ani.gameObject.name);
+            Assert.Equal(2, JsonDataMgr.inst_.game_.select_skin);
+            Assert.Equal("boat_02(Clone)", InGameMgr.inst_.boat.boat_ani.gameObject.name);
             Assert.Equal(0, Host.ErrorCount);
         }
     }
