@@ -460,7 +460,7 @@ public class BoatController : MonoBehaviour
 			GameObject eff = ObjectMgr.inst_.instantiate_obj(null, Def.LANDING_EFFECT);
 			Vector3 need_find_water_pos = transform.localPosition;
 			need_find_water_pos.y = 0.0f;
-			eff.transform.localPosition = transform.localPosition;
+			eff.transform.localPosition = need_find_water_pos;
 			eff.SetActive(true);
 
 			bounce_count_++;
@@ -534,12 +534,14 @@ public class BoatController : MonoBehaviour
 			case eInputResult.kPerfect:
 				effects_[EFFECT_IDX_BOOST2].SetActive(true);
 				effects_[EFFECT_IDX_INPUT_EFF2].SetActive(true);
+				SoundManager.s_Inst.StopSound(boost_sound_id_);
 				boost_sound_id_ = SoundManager.s_Inst.PlayEffectAttach(transform, "Sound/Turbo", true, 0.6f);
 				break;
 
 			case eInputResult.kCrazy:
 				effects_[EFFECT_IDX_BOOST3].SetActive(true);
 				effects_[EFFECT_IDX_INPUT_EFF3].SetActive(true);
+				SoundManager.s_Inst.StopSound(boost_sound_id_);
 				boost_sound_id_ = SoundManager.s_Inst.PlayEffectAttach(transform, "Sound/Turbo", true, 0.6f);
 				break;
 

@@ -58,9 +58,9 @@ public class BoatScrollUI : MonoBehaviour
         GridLayoutGroup grid = item_parent_.GetComponent<GridLayoutGroup>();
 
         int col_count = grid.constraintCount;
-        // This assumes skin ids start at 1 and follow list order; with 9 boats in 3 columns,
-        // row_max is 2, and a single row gives 0, which divides by zero.
-        int row_max = (JsonDataMgr.inst_.boat_.JsonData_.Count / col_count) - 1;
+        // This assumes skin ids start at 1 and follow list order; with 10 boats in 3 columns,
+        // row_max is 3, and a single row counts as 1 so the list stays at its top.
+        int row_max = Mathf.Max(1, (JsonDataMgr.inst_.boat_.JsonData_.Count + col_count - 1) / col_count - 1);
         int list_idx = (JsonDataMgr.inst_.game_.select_skin - 1) / col_count;
 
         scroll.verticalNormalizedPosition = 1f - ((float)list_idx / (float)row_max);

@@ -87,11 +87,11 @@ public class BoatSelectUI : UIMenuSequence
         else
         {
             // The window is deactivated only after the slide back finishes, otherwise it would
-            // vanish before the animation plays.
+            // vanish before the animation plays, and not if it was reopened meanwhile.
             Sequence sequence = DOTween.Sequence();
             sequence.Append(this.select_window_.DOLocalMoveY(window_start_y_, TWEEN_DURATION));
             sequence.AppendCallback(() => {
-                this.select_window_.gameObject.SetActive(false);
+                if (false == this.is_open_) this.select_window_.gameObject.SetActive(false);
             });
             sequence.Play();
 

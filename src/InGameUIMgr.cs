@@ -60,18 +60,16 @@ public class InGameUIMgr : MonoBehaviour
         // fraction of height.
         float top_ratio = 1f - (Screen.safeArea.y + Screen.safeArea.height) / Screen.height;
 
-        // Panels in rt_top_ are given the bottom inset as their downward offset, not the top
-        // inset.
+        // Panels in rt_top_ are moved down by the top inset.
         foreach (RectTransform rt in rt_top_)
         {
-            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, -(UI_HEIGHT * bottom_ratio));
+            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, -(UI_HEIGHT * top_ratio));
         }
 
-        // Panels in rt_buttom_ are lifted by the top inset; each list gets the opposite edge's
-        // ratio, so swapping them changes layout on asymmetric notches.
+        // Panels in rt_buttom_ are lifted by the bottom inset.
         foreach (RectTransform rt in rt_buttom_)
         {
-            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, UI_HEIGHT * top_ratio);
+            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, UI_HEIGHT * bottom_ratio);
         }
 
         cheat_.gameObject.SetActive(false);

@@ -266,7 +266,7 @@ public class LogoMgr : MonoBehaviour
         param["Logon"] = is_logon ? 1 : 0;
         Facebook.Unity.FB.LogAppEvent("Account_Check", 0, param);
 
-        if (is_logon == false)
+        if (is_logon == true)
             GOS_Helper.Instance.FA_SetUserId(GOS_Helper.Instance.PP_GuestID);
 
         LoadGame("in_game");

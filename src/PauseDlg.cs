@@ -29,11 +29,11 @@ public class PauseDlg : UIMenuSequence
         Time.timeScale = 1.0f;
     }
     #region onclick callback
-    /// <summary>
-    /// The boat resumes even if hide_dlg returned early on an unfinished tween.
-    /// </summary>
     public void on_btn_resume()
     {
+        if (!Def.is_tween_complete(this.gameObject))
+            return;
+
         SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
         hide_dlg();
         InGameMgr.inst_.boat.on_resume();

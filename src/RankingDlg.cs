@@ -217,11 +217,13 @@ public class RankingDlg : UIMenuSequence
     }
 
     /// <summary>
-    /// Builds one row per entry; rows are appended without clearing, so a second fetch inside the
-    /// cooldown, e.g. after log-in, adds duplicates.
+    /// Builds one row per entry, replacing the rows of an earlier fetch, e.g. before log-in.
     /// </summary>
     private void on_recive_rank_data(List<object> _rank_data)
     {
+        foreach (GameObject obj in this.rank_list_)
+            Destroy(obj);
+        this.rank_list_.Clear();
         Dictionary<string, object> rank_dic = null;
         string rank = string.Empty;
         string nick = string.Empty;

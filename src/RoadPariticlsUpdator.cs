@@ -17,13 +17,13 @@ public class RoadPariticlsUpdator : MonoBehaviour
 
     void Awake()
     {
+        if (null == InGameMgr.inst_ || null == InGameMgr.inst_.boat) return;
         show_update();
     }
 
     void Update ()
     {
-        // Update skips until the game managers exist, but Awake calls show_update directly without
-        // this check.
+        // Update skips until the game managers exist; Awake skips until the boat exists.
         if (null == InGameMgr.inst_ || null == ObjectMgr.inst_.cam_script_) return;
 
         if (Time.time < next_update_time_) return;

@@ -189,7 +189,6 @@ public class SettingDlg : UIMenuSequence
         if (!Def.is_tween_complete(this.gameObject))
             return false;
 
-        SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Button_click", false, 0.6f);
         hide_dlg();
         return true;
     }

@@ -265,6 +265,9 @@ public class UpgradeContentsUI : MonoBehaviour
                 break;
 
         }
+        // A capped stat keeps no ad offer.
+        if (is_enabled_ == false)
+            tab_groups_[(int)cur_contents_].is_ads_enable_ = false;
         // A stat below its cap is still shown as disabled when gold is short, so is_enabled_ means
         // both "not capped" and "affordable".
         if (is_enabled_ == true && cur_gold_cost_ > data_mgr.user_.gold)

@@ -30,6 +30,7 @@ public class PropertyBuilderTests
             .AndroidTstoreApplicationId("ts").AndroidOnestoreApplicationId("os").AndroidOllehApplicationId("ol")
             .AndroidOzApplicationId("oz").AndroidScreenOrientation(Constants.Android.ScreenOrientation.PORTRAIT)
             .AndroidCsboardOrientation(Constants.Android.ScreenOrientation.LANDSCAPE).AndroidUseImei(true)
+            .iOSScreenOrientation((Constants.iOS.SupportedScreenOrientation)1).iOSCsboardOrientation((Constants.iOS.SupportedScreenOrientation)4)
             .ToJSON();
 
         var expected = new Dictionary<string, string>
@@ -46,6 +47,7 @@ public class PropertyBuilderTests
             { "android_tstore_application_id", "\"ts\"" }, { "android_onestore_application_id", "\"os\"" },
             { "android_olleh_application_id", "\"ol\"" }, { "android_oz_application_id", "\"oz\"" },
             { "android_screen_orientation", "1" }, { "android_csboard_orientation", "2" }, { "use_imei", "true" },
+            { "ios_screen_orientation", "1" }, { "ios_csboard_orientation", "4" },
         };
         var pairs = Pairs(json);
         Assert.Equal(expected.Count, pairs.Count);   // each key once

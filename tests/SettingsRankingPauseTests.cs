@@ -234,6 +234,7 @@ public class SettingsRankingPauseTests
         Assert.False(string.IsNullOrEmpty(guest));
         Assert.Contains("Request RankList gsn:" + guest, g.Log());
         Assert.False(Obj(r, "net_error_msg_").activeSelf || Obj(r, "logon_btn_group_").activeSelf);
+        Assert.Equal("Rival", Txt(Assert.Single(Rows()), "nick_"));   // the new list replaces the rows
 
         g.Launch();
         GOS_Helper.Instance.SetSignInAvailable(false);

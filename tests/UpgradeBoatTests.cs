@@ -98,6 +98,21 @@ public class UpgradeBoatTests
             g.ToLobby();
             Assert.Equal(2, JsonDataMgr.inst_.game_.select_skin);
             Assert.Equal("boat_02(Clone)", InGameMgr.inst_.boat.boat_ani.gameObject.name);
+
+            // the fourth boat, on the second of four rows, scrolls the list a third of the way; the list
+            // reopened while it slides shut stays open
+            g.Do("press CheatUI.on_btn_cheat_open");
+            g.Do("press CheatUI.on_btn_level_up 3");
+            g.Do("press BoatSelectUI.on_btn_open_ui");
+            g.Do("press BoatItemUIData#4.on_btn_selected_self");
+            g.Do("wait 1");
+            g.Do("press BoatSelectUI.on_btn_open_ui");
+            g.Do("wait 0.1");
+            g.Do("press BoatSelectUI.on_btn_open_ui");
+            g.Do("wait 1");
+            Assert.Equal(2f / 3f, List.Find("SelectWindow").GetComponent<ScrollRect>().verticalNormalizedPosition, 3);
+            Assert.True(On(List, "SelectWindow"));
+            Assert.Equal(0f, List.Find("SelectWindow").localPosition.y, 2);
             Assert.Equal(0, Host.ErrorCount);
         }
     }
@@ -179,6 +194,13 @@ public class UpgradeBoatTests
             for (int i = 0; i < 4; i++) Assert.Equal(before[i] + (i == offered ? 1 : 0), after[i]);
             Assert.Equal(gold, User.gold);
             Assert.False(On(UpUi, "btn_upgrade_ads"));
+
+            for (int i = 0; i < 3; i++) RunAndCollect(g);   // a new offer, then its stat bought to the cap
+            for (offered = 0; offered < 4 && !On(UpUi, "btn_upgrade_ads"); offered++) g.Do("press UpgradeContentsUI.on_btn_tab " + offered);
+            Assert.True(On(UpUi, "btn_upgrade_ads"));
+            AddGold(g, 10000000);
+            while (UpgradeEnabled) g.Do("press UpgradeContentsUI.on_btn_contents_lv_up");
+            Assert.False(On(UpUi, "btn_upgrade_ads"));   // a capped stat keeps no ad offer
             Assert.Equal(0, Host.ErrorCount);
         }
     }

@@ -28,7 +28,7 @@ namespace SelleDor.Unity
         private bool? useAnalytics;
         /// <summary>
         /// Enum fields have no unset state. Build always writes them, so an untouched field goes
-        /// out as the enum's zero value.
+        /// out as the enum's zero value; the platform code and the iOS orientations skip zero.
         /// </summary>
         private Constants.TargetServer targetServer;
         private Constants.LogLevel logLevel;
@@ -461,6 +461,19 @@ namespace SelleDor.Unity
             if (androidUseImei != null)
             {
                 initialize.Add("use_imei", androidUseImei);
+            }
+
+            // ===================================
+            // iOS 옵션
+            // ===================================
+            // No orientation flag set means unset.
+            if (iosScreenOrientation != 0)
+            {
+                initialize.Add("ios_screen_orientation", (int)iosScreenOrientation);
+            }
+            if (iosCsboardOrientation != 0)
+            {
+                initialize.Add("ios_csboard_orientation", (int)iosCsboardOrientation);
             }
             return initialize;
         }
