@@ -71,19 +71,19 @@ public class BoatItemUIData : MonoBehaviour
         JsonDataMgr.inst_.game_.select_skin = skin_id_;
         JsonDataMgr.inst_.game_.save_game_info();
 
-        Vector3 pos_outside = Vector3.zero;
-        Vector2 pos_inside = Vector2.zero;
-        float zoom_distance = 0;
+        Vector3 col_pos = Vector3.zero;
+        Vector2 col_size = Vector2.zero;
+        float height_offset = 0;
         string path = string.Empty;
         // The selection is already saved before this lookup, so a missing entry leaves the saved
         // id changed with no boat swap.
-        if(false == JsonDataMgr.inst_.get_boat_skin_data(skin_id_, ref path, ref pos_outside, ref pos_inside, ref zoom_distance))
+        if(false == JsonDataMgr.inst_.get_boat_skin_data(skin_id_, ref path, ref col_pos, ref col_size, ref height_offset))
         {
             Debug.LogErrorFormat("Skin Data Not Found!! - ID:{0}", skin_id_);
             return;
         }
 
-        InGameMgr.inst_.boat.set_boat(path, pos_outside, pos_inside, zoom_distance);
+        InGameMgr.inst_.boat.set_boat(path, col_pos, col_size, height_offset);
         set_selected(true);
 
         parent_.on_changed_skin(this);

@@ -98,14 +98,14 @@ public class CheatUI : MonoBehaviour
                 {
                     this.json_.game_.add_skin(skin_id);
                     InGameUIMgr.inst_.boat_selector.on_unlock_skin(skin_id);
-                    Vector3 pos = Vector3.zero;
-                    Vector2 scale = Vector2.zero;
-                    float rad = 0f;
+                    Vector3 col_pos = Vector3.zero;
+                    Vector2 col_size = Vector2.zero;
+                    float height_offset = 0f;
                     string prefab_name = string.Empty;
-                    JsonDataMgr.inst_.get_boat_skin_data(skin_id, ref prefab_name, ref pos, ref scale, ref rad);
+                    JsonDataMgr.inst_.get_boat_skin_data(skin_id, ref prefab_name, ref col_pos, ref col_size, ref height_offset);
                     // Each granted skin is equipped in turn, so the boat ends on the last skin
                     // granted in the range.
-                    InGameMgr.inst_.boat.set_boat(prefab_name, pos, scale, rad);
+                    InGameMgr.inst_.boat.set_boat(prefab_name, col_pos, col_size, height_offset);
                 }
             }
             // Game data is saved once after the loop rather than once per skin.

@@ -469,9 +469,9 @@ public class InGameMgr : MonoBehaviour
 	/// </summary>
 	private void set_boat_skin() 
 	{
-        Vector3 _boat_pos = Vector3.zero;
-        Vector2 _box_pos = Vector2.zero;
-        float _box_look = 0f;
+        Vector3 _col_pos = Vector3.zero;
+        Vector2 _col_size = Vector2.zero;
+        float _height_offset = 0f;
 
         string _boat_rc_name = string.Empty;
 
@@ -484,11 +484,11 @@ public class InGameMgr : MonoBehaviour
 
         // On a failed lookup the error is logged and set_boat still gets the default empty name
         // and zero vectors.
-        if (false == JsonDataMgr.inst_.get_boat_skin_data(_selected_boat_id, ref _boat_rc_name, ref _boat_pos, ref _box_pos, ref _box_look)) {
+        if (false == JsonDataMgr.inst_.get_boat_skin_data(_selected_boat_id, ref _boat_rc_name, ref _col_pos, ref _col_size, ref _height_offset)) {
             Debug.LogErrorFormat("Boat Skin Not Found! - {0}", _selected_boat_id);
         }
 
-		boat_.set_boat(_boat_rc_name, _boat_pos, _box_pos, _box_look);
+		boat_.set_boat(_boat_rc_name, _col_pos, _col_size, _height_offset);
 	}
 
     private void on_change_state_start() 

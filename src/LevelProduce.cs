@@ -69,11 +69,11 @@ public class LevelProduce : MonoBehaviour
     void show_up_next_added_boat()
     {
         cur_skin_id_ = ref_produce_skins_[0];
-        Vector3 pos_outside = Vector3.zero;
-        Vector2 pos_inside = Vector2.zero;
-        float zoom_distance = 0;
+        Vector3 col_pos = Vector3.zero;
+        Vector2 col_size = Vector2.zero;
+        float height_offset = 0;
         string path = string.Empty;
-        JsonDataMgr.inst_.get_boat_skin_data(ref_produce_skins_[0], ref path, ref pos_outside, ref pos_inside, ref zoom_distance);
+        JsonDataMgr.inst_.get_boat_skin_data(ref_produce_skins_[0], ref path, ref col_pos, ref col_size, ref height_offset);
 
         ObjectMgr.inst_.cache_object(path);
         cur_produce_boat_ = ObjectMgr.inst_.instantiate_obj(null, path).transform;
@@ -102,13 +102,13 @@ public class LevelProduce : MonoBehaviour
         // The last boat shown becomes the selected skin and is saved.
         JsonDataMgr.inst_.game_.select_skin = cur_skin_id_;
         JsonDataMgr.inst_.game_.save_game_info();
-        Vector3 pos_outside = Vector3.zero;
-        Vector2 pos_inside = Vector2.zero;
-        float zoom_distance = 0;
+        Vector3 col_pos = Vector3.zero;
+        Vector2 col_size = Vector2.zero;
+        float height_offset = 0;
         string path = string.Empty;
-        JsonDataMgr.inst_.get_boat_skin_data(cur_skin_id_, ref path, ref pos_outside, ref pos_inside, ref zoom_distance);
+        JsonDataMgr.inst_.get_boat_skin_data(cur_skin_id_, ref path, ref col_pos, ref col_size, ref height_offset);
 
-        InGameMgr.inst_.boat.set_boat(path, pos_outside, pos_inside, zoom_distance);
+        InGameMgr.inst_.boat.set_boat(path, col_pos, col_size, height_offset);
         InGameMgr.inst_.boat.gameObject.SetActive(true);
         InGameUIMgr.inst_.boat_selector.on_btn_open_ui();
         ObjectMgr.inst_.screen_touch_block_obj_.SetActive(false);
