@@ -81,29 +81,29 @@ public class BalanceGuide : MonoBehaviour
     {
         // Score from 0 to 1: x and z tilt each give 1 at level and 0 at ±90°, yaw past ±90° takes
         // off 2, and the sum is halved. E.g. x=30, z=0, yaw 0 gives (0.667+1)/2 ≈ 0.83.
-        float angle1 = _boat_trans.eulerAngles.x;
-        float angle2 = _boat_trans.eulerAngles.y;
-        float angle3 = _boat_trans.eulerAngles.z;
+        float angle_x = _boat_trans.eulerAngles.x;
+        float angle_y = _boat_trans.eulerAngles.y;
+        float angle_z = _boat_trans.eulerAngles.z;
 
-        angle1 = Util.make_rotate_360_to_180_degree(angle1);
-        angle2 = Util.make_rotate_360_to_180_degree(angle2);
-        angle3 = Util.make_rotate_360_to_180_degree(angle3);
+        angle_x = Util.make_rotate_360_to_180_degree(angle_x);
+        angle_y = Util.make_rotate_360_to_180_degree(angle_y);
+        angle_z = Util.make_rotate_360_to_180_degree(angle_z);
 
         float range = 0f;
 
-        //Angle 1에 대한 계산 (회전 범위가 -90 이상 90 이하)
-        if (90f > angle1 && -90f < angle1) {
-            range = 1 - Mathf.Abs(angle1) / 90;
+        //Angle X에 대한 계산 (회전 범위가 -90 이상 90 이하)
+        if (90f > angle_x && -90f < angle_x) {
+            range = 1 - Mathf.Abs(angle_x) / 90;
         }
 
-        //Angle 2가 90을 초과하거나 -90 이하면 뒤집어진 상태
-        if (90f < angle2 || -90f > angle2) {
+        //Angle Y가 90을 초과하거나 -90 이하면 뒤집어진 상태
+        if (90f < angle_y || -90f > angle_y) {
             range += -2.0f;
         }
 
-        //Angle 3에 대한 계산 (회전 범위가 -90 이상 90 이하)
-        if (90f > angle3 && -90f < angle3) {
-            range += 1 - Mathf.Abs(angle3) / 90;
+        //Angle Z에 대한 계산 (회전 범위가 -90 이상 90 이하)
+        if (90f > angle_z && -90f < angle_z) {
+            range += 1 - Mathf.Abs(angle_z) / 90;
         }
 
         // A negative sum, from a flipped yaw, is clamped to 0.

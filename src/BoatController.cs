@@ -458,9 +458,9 @@ public class BoatController : MonoBehaviour
 		{
 			// 튀는 물방울 효과처리
 			GameObject eff = ObjectMgr.inst_.instantiate_obj(null, Def.LANDING_EFFECT);
-			Vector3 need_find_water_pos = transform.localPosition;
-			need_find_water_pos.y = 0.0f;
-			eff.transform.localPosition = need_find_water_pos;
+			Vector3 water_pos = transform.localPosition;
+			water_pos.y = 0.0f;
+			eff.transform.localPosition = water_pos;
 			eff.SetActive(true);
 
 			bounce_count_++;

@@ -28,7 +28,7 @@ public class BoatGearUI : MonoBehaviour
     /// <summary>
     /// This is the drain rate in fill units per second, not the boat's speed.
     /// </summary>
-    float cur_speed_;               // 기어의 하락 속도
+    float drain_speed_;             // 기어의 하락 속도
 
     bool is_input_moded_ = false;   // 기어 활성화
 
@@ -40,7 +40,7 @@ public class BoatGearUI : MonoBehaviour
         if (false == is_input_moded_) return;
 
         // The value can drop below zero on the last frame; the arrow angle follows it directly.
-        float ratio = img_input_.fillAmount -  cur_speed_ * Time.deltaTime;
+        float ratio = img_input_.fillAmount -  drain_speed_ * Time.deltaTime;
         img_input_.fillAmount = ratio;
         input_arrow_.localEulerAngles = new Vector3(0f, 0f, ROTATE_MAX * ratio);
 
@@ -139,7 +139,7 @@ public class BoatGearUI : MonoBehaviour
         cur_gear_lv_ = _cur_gear_lv;
         is_input_moded_ = true;
         // The drain grows linearly with level, so higher gears leave less time to tap.
-        cur_speed_ = Setup.inst_.GEAR_SPEED + (cur_gear_lv_ * Setup.inst_.GEAR_VELOCITY_PER_LV);
+        drain_speed_ = Setup.inst_.GEAR_SPEED + (cur_gear_lv_ * Setup.inst_.GEAR_VELOCITY_PER_LV);
         img_input_.fillAmount = 1f;
 
         SoundManager.s_Inst.PlayEffect(ObjectMgr.inst_.cam_pos, "Sound/Change_gear", false, 0.6f);

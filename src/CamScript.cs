@@ -186,11 +186,11 @@ public class CamScript : MonoBehaviour
 
 		// Follow distance grows linearly with speed: at 150 the camera trails 10 units, and at 300
 		// it trails 20.
-		float skel = (speed / SPEED_FACTOR) * CAM_DIST_MAX;
+		float follow_dist = (speed / SPEED_FACTOR) * CAM_DIST_MAX;
 		Vector3 boat_pos = target_boat_.localPosition;
 		Vector3 cam_pos = cam_mover_.localPosition;
 		cam_pos.y = boat_pos.y;
-		cam_pos.z = boat_pos.z - skel;
+		cam_pos.z = boat_pos.z - follow_dist;
 		cam_mover_.localPosition = cam_pos;
 	}
 }

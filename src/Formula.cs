@@ -17,10 +17,10 @@ public static class Formula
 	//골드 계산.
 	public static int gold_by_dist(float _currency, float _total_move)
 	{
-		float f1 = (1.0f - ((RATIO_100 - _total_move) * GOLD_FORMULA_FACTOR));
-		float f2 = 1.0f + (_currency / RATIO_100);
+		float dist_ratio = (1.0f - ((RATIO_100 - _total_move) * GOLD_FORMULA_FACTOR));
+		float currency_ratio = 1.0f + (_currency / RATIO_100);
 
-		return (int)(_total_move * f1 * f2);
+		return (int)(_total_move * dist_ratio * currency_ratio);
 	}
 
 	//오프라인 획득 골드 계산.

@@ -138,7 +138,7 @@ public class InGameMgr : MonoBehaviour
     {
         ObjectMgr.inst_.precache_atlas(BOAT_SKIN_ATLAS);
         cache_boat();
-        cache_load();
+        cache_road();
         cache_effect();
         
 		create_boat_skin_items();
@@ -197,7 +197,7 @@ public class InGameMgr : MonoBehaviour
     /// Caches one prefab per entry in the road data table and hands each name to the road manager
     /// in the same index order.
     /// </summary>
-    private void cache_load() 
+    private void cache_road() 
     {
         int _road_cnt = JsonDataMgr.inst_.road_.JsonData_.Count;
         for (int i = 0; i < _road_cnt; ++i)

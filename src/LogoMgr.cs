@@ -304,32 +304,32 @@ public class LogoMgr : MonoBehaviour
     {
         Debug.Log("Initalize Ads...");
 
-        GoogleMobileAds.Api.Mediation.Vungle.VungleInterstitialMediationExtras extra_vungle_unlimited = new VungleInterstitialMediationExtras();
+        GoogleMobileAds.Api.Mediation.Vungle.VungleInterstitialMediationExtras extra_vungle_inter = new VungleInterstitialMediationExtras();
         if (Application.platform == RuntimePlatform.Android)
         {
             string[] placements = { "VUNGLE_INTER_PLACEMENT_ANDROID" };
-            extra_vungle_unlimited.SetAllPlacements(placements);
+            extra_vungle_inter.SetAllPlacements(placements);
         }
         else if(Application.platform == RuntimePlatform.IPhonePlayer)
         {
             string[] placements = { "VUNGLE_INTER_PLACEMENT_IOS" };
-            extra_vungle_unlimited.SetAllPlacements(placements);
+            extra_vungle_inter.SetAllPlacements(placements);
         }
 
-        GoogleMobileAds.Api.Mediation.Vungle.VungleRewardedVideoMediationExtras extra_vungle_unlimited2 = new VungleRewardedVideoMediationExtras();
+        GoogleMobileAds.Api.Mediation.Vungle.VungleRewardedVideoMediationExtras extra_vungle_reward = new VungleRewardedVideoMediationExtras();
         if (Application.platform == RuntimePlatform.Android)
         {
             string[] placements = { "VUNGLE_REWARD_PLACEMENT_ANDROID" };
-            extra_vungle_unlimited2.SetAllPlacements(placements);
+            extra_vungle_reward.SetAllPlacements(placements);
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             string[] placements = { "VUNGLE_REWARD_PLACEMENT_IOS" };
-            extra_vungle_unlimited2.SetAllPlacements(placements);
+            extra_vungle_reward.SetAllPlacements(placements);
         }
 
-        GOS_Helper.Instance.Add_InterAdMobMediationExtra(extra_vungle_unlimited);
-        GOS_Helper.Instance.Add_AdMobMediationExtra(extra_vungle_unlimited2);
+        GOS_Helper.Instance.Add_InterAdMobMediationExtra(extra_vungle_inter);
+        GOS_Helper.Instance.Add_AdMobMediationExtra(extra_vungle_reward);
 
         GOS_Helper.Instance.Add_AdsTestDeviceIDs("ADS_TEST_DEVICE_ID_1");
         GOS_Helper.Instance.Add_AdsTestDeviceIDs("ADS_TEST_DEVICE_ID_2");
