@@ -70,7 +70,7 @@ public class BoatButtom : MonoBehaviour
 
             TORREREN_Helper.Instance.FA_LogEvent("Game_Landing", "LandingGrade", "Balance");
 
-            GameObject _obj = ObjectMgr.inst_.instantiate_obj(InGameMgr.inst_.boat.transform, "effect/coin_effect02");
+            GameObject _obj = ObjectMgr.inst_.instantiate_obj(InGameMgr.inst_.boat.transform, Def.COIN_EFF_2);
             _obj.SetActive(true);
             _obj.transform.localPosition = Vector3.zero;
            

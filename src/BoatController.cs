@@ -418,7 +418,7 @@ public class BoatController : MonoBehaviour
 		transform.localPosition = boat_pos;
 		// Total distance adds 200 per zone wrap back onto the local z, so after two wraps at z 50
 		// the total is 450; the wrap must run before this line or a frame would be counted twice.
-		total_move_ = transform.localPosition.z + (zone_move_cnt_ * 200.0f);
+		total_move_ = transform.localPosition.z + (zone_move_cnt_ * RoadManager.ROAD_DIST);
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -592,20 +592,20 @@ public class BoatController : MonoBehaviour
 	{
 		// The world is rebased every 200 units so float precision stays low; road, camera and jump
 		// board are shifted by the same 200 so nothing appears to jump.
-		if (200.0f <= _cur_pos.z)
+		if (RoadManager.ROAD_DIST <= _cur_pos.z)
 		{
 			//Change Pattern Position
 			InGameMgr.inst_.road_mgr.on_boat_pos_reset();
 			ObjectMgr.inst_.cam_script_.on_boat_pos_reset();
 
-			_cur_pos.z -= 200.0f;
+			_cur_pos.z -= RoadManager.ROAD_DIST;
 			transform.localPosition = _cur_pos;
 			zone_move_cnt_++;
 
 			//점프대 Z 위치 강제 조정.
 			if (ObjectMgr.inst_.jump_board_.active_self)
 			{
-				ObjectMgr.inst_.jump_board_.on_reset_boat_postion(200.0f);
+				ObjectMgr.inst_.jump_board_.on_reset_boat_postion(RoadManager.ROAD_DIST);
 			}
 		}
 	}

@@ -112,7 +112,7 @@ public class CamScript : MonoBehaviour
 	{
 		Vector3 cur_pos = cam_mover_.localPosition;
 		// Kept in step with the boat's 200-unit z rebase so the follow offset is unchanged.
-		cur_pos.z -= 200.0f;
+		cur_pos.z -= RoadManager.ROAD_DIST;
 		cam_mover_.localPosition = cur_pos;
 	}
 

@@ -212,7 +212,7 @@ public class InGameMgr : MonoBehaviour
         ObjectMgr.inst_.jump_board_ = _obj_jump_board.GetComponent<JumpBoardData>();
 
         // Cached only, without instancing; add_result_dist_marker creates markers from it later.
-        ObjectMgr.inst_.cache_object("Prefab/dist_marker");
+        ObjectMgr.inst_.cache_object(Def.DIST_MARKER);
     }
 
     /// <summary>
@@ -220,26 +220,26 @@ public class InGameMgr : MonoBehaviour
     /// </summary>
     private void cache_effect() 
     {
-        ObjectMgr.inst_.cache_object("effect/wave_partcle1");
-        ObjectMgr.inst_.cache_object("effect/wave_partcle2");
-        ObjectMgr.inst_.cache_object("effect/wave_partcle3");
-        ObjectMgr.inst_.cache_object("effect/wave_partcle4");
-        ObjectMgr.inst_.cache_object("effect/coin_effect01");
-        ObjectMgr.inst_.cache_object("effect/coin_effect02");
-        ObjectMgr.inst_.cache_object("effect/upgrade_effect");
-        ObjectMgr.inst_.cache_object("effect/effect_jump00");
-        ObjectMgr.inst_.cache_object("effect/level_up");
+        ObjectMgr.inst_.cache_object(Def.BOAT_EFF_1);
+        ObjectMgr.inst_.cache_object(Def.BOOST_EFF_1);
+        ObjectMgr.inst_.cache_object(Def.BOOST_EFF_2);
+        ObjectMgr.inst_.cache_object(Def.BOOST_EFF_3);
+        ObjectMgr.inst_.cache_object(Def.COIN_EFF_1_UI);
+        ObjectMgr.inst_.cache_object(Def.COIN_EFF_2);
+        ObjectMgr.inst_.cache_object(Def.BOAT_UPGRADE);
+        ObjectMgr.inst_.cache_object(Def.LANDING_EFFECT);
+        ObjectMgr.inst_.cache_object(Def.SKIN_ADD_EFF);
 
         // The level-up effect is parented to the road manager at its origin, and it is created
         // once for reuse.
-        GameObject _obj_level_up = ObjectMgr.inst_.instantiate_obj(road_mgr_.transform, "effect/level_up");
+        GameObject _obj_level_up = ObjectMgr.inst_.instantiate_obj(road_mgr_.transform, Def.SKIN_ADD_EFF);
         _obj_level_up.transform.localPosition = Vector3.zero;
         ObjectMgr.inst_.level_produce_ = _obj_level_up.GetComponent<LevelProduce>();
 
-        GameObject _wave_partcle1 = ObjectMgr.inst_.instantiate_obj(boat_.transform, "effect/wave_partcle1");
-        GameObject _wave_partcle2 = ObjectMgr.inst_.instantiate_obj(boat_.transform, "effect/wave_partcle2");
-        GameObject _wave_partcle3 = ObjectMgr.inst_.instantiate_obj(boat_.transform, "effect/wave_partcle3");
-        GameObject _wave_partcle4 = ObjectMgr.inst_.instantiate_obj(boat_.transform, "effect/wave_partcle4");
+        GameObject _wave_partcle1 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOAT_EFF_1);
+        GameObject _wave_partcle2 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_1);
+        GameObject _wave_partcle3 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_2);
+        GameObject _wave_partcle4 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_3);
 
         // The four wave effects are created as children of the boat so they move along with it.
         boat_.attach_effects(_wave_partcle1, _wave_partcle2, _wave_partcle3, _wave_partcle4);
@@ -645,7 +645,7 @@ public class InGameMgr : MonoBehaviour
                     if (!string.IsNullOrEmpty(_nick)) {
                         // A platform nickname, when there is one, replaces the stored nickname and
                         // is cut by get_limit_nick with the limit 18.
-                        nick = Util.get_limit_nick(_nick, 18);
+                        nick = Util.get_limit_nick(_nick, Def.NICK_LIMIT);
                     }
                     send_to_rank_api(uid, nick, _best_dist);
                 });
@@ -664,11 +664,11 @@ public class InGameMgr : MonoBehaviour
         Dictionary<string, object> _Url_Parm = new Dictionary<string, object>();
         _Url_Parm.Add("pg", "rank_bestscore");
         _Url_Parm.Add("gsn", _gsn);
-        _Url_Parm.Add("appId", "YOUR_RANK_APP_ID");
+        _Url_Parm.Add("appId", Def.RANK_APP_ID);
         _Url_Parm.Add("point", _best_dist.ToString("0.00"));
         _Url_Parm.Add("nickname", _nick);
 
-        Debug.LogFormat("send_rank_api gsn:{0} id:{1} pt:{2}", _gsn, "YOUR_RANK_APP_ID", _best_dist.ToString("0.00"));
+        Debug.LogFormat("send_rank_api gsn:{0} id:{1} pt:{2}", _gsn, Def.RANK_APP_ID, _best_dist.ToString("0.00"));
 
         var baseUrl = Def.get_net_url();
 

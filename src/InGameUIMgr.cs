@@ -197,7 +197,7 @@ public class InGameUIMgr : MonoBehaviour
 
     public void show_force_upgrade()
     {
-        up_contents_.on_btn_tab(1);
+        up_contents_.on_btn_tab((int)eUpgradeContents.kBoost);
         force_upgrade_ui.show_ui();
     }
     

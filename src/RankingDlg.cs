@@ -156,7 +156,7 @@ public class RankingDlg : UIMenuSequence
             {
                 string nick = TORREREN_Helper.Instance.PP_UserNickName;
                 if (!string.IsNullOrEmpty(_nick))
-                    nick = Util.get_limit_nick(_nick, 18);
+                    nick = Util.get_limit_nick(_nick, Def.NICK_LIMIT);
 
                 this.request_rank_list(gsn, nick);
             });
@@ -241,7 +241,7 @@ public class RankingDlg : UIMenuSequence
             if (rank_dic["nickname"] == null || string.IsNullOrEmpty(rank_dic["nickname"].ToString()))
                 nick = "-";
             else
-                nick = Util.get_limit_nick(rank_dic["nickname"].ToString(), 18);
+                nick = Util.get_limit_nick(rank_dic["nickname"].ToString(), Def.NICK_LIMIT);
 
             // A row counts as the player's own only when both nickname and rank match the header.
             if (this.my_nick_.text == nick && this.my_rank_.text == rank )

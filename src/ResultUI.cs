@@ -86,7 +86,7 @@ public class ResultUI : UIMenuSequence
         btn_collect_.enabled = false;
         set_ad_btn_enable(false);
 
-        GameObject coin_effect = ObjectMgr.inst_.instantiate_obj(InGameUIMgr.inst_.ui_cam, "effect/coin_effect01");
+        GameObject coin_effect = ObjectMgr.inst_.instantiate_obj(InGameUIMgr.inst_.ui_cam, Def.COIN_EFF_1_UI);
         coin_effect.SetActive(true);
         Vector3 effect_pos = txt_gold_.transform.position;
         effect_pos.z = -25f;
@@ -151,7 +151,7 @@ public class ResultUI : UIMenuSequence
                     JsonDataMgr.inst_.game_.save_game_info();
                 }
 
-                GameObject coin_effect = ObjectMgr.inst_.instantiate_obj(InGameUIMgr.inst_.ui_cam, "effect/coin_effect01");
+                GameObject coin_effect = ObjectMgr.inst_.instantiate_obj(InGameUIMgr.inst_.ui_cam, Def.COIN_EFF_1_UI);
                 coin_effect.SetActive(true);
                 Vector3 effect_pos = txt_ad_gold_.transform.position;
                 effect_pos.z = -25f;

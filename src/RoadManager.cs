@@ -83,7 +83,7 @@ public class RoadManager : MonoBehaviour
     public void add_result_dist_marker(float _result_dist, bool _is_best)
     {
         MarkerData data = new MarkerData();
-        data.go_ = ObjectMgr.inst_.instantiate_obj(transform, "Prefab/dist_marker");
+        data.go_ = ObjectMgr.inst_.instantiate_obj(transform, Def.DIST_MARKER);
         data.dist_ = _result_dist;
 
         // Markers are first placed within the current piece; for example, 450 m gives 450 % 200 =
