@@ -19,6 +19,6 @@ public class AniEventReceiver : MonoBehaviour
     public void on_level_up_box_bounce(int _count) 
     {
         // The volume goes down as _count grows: count 3 gives 0.2. A count of 0 divides by zero.
-        SoundManager.s_Inst.PlayEffectAttach(ObjectMgr.inst_.cam_script_.transform, "Sound/Drop_box", false, 0.6f / (float)_count);
+        SoundManager.s_Inst.PlayEffectAttach(ObjectMgr.inst_.cam_script_.transform, "Sound/Drop_box", false, 0.6f / _count);
     }
 }

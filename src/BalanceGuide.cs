@@ -134,7 +134,7 @@ public class BalanceGuide : MonoBehaviour
         else {
             var tw = out_fix_obj_.GetComponent<iTween>();
 
-            if (null != out_fix_obj_.GetComponent<iTween>()) {
+            if (null != tw) {
                 Destroy(tw);
 
                 // The scale is reset after removing the tween, because it may stop mid-pulse.

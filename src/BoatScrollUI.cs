@@ -63,7 +63,7 @@ public class BoatScrollUI : MonoBehaviour
         int row_max = Mathf.Max(1, (JsonDataMgr.inst_.boat_.JsonData_.Count + col_count - 1) / col_count - 1);
         int list_idx = (JsonDataMgr.inst_.game_.select_skin - 1) / col_count;
 
-        scroll.verticalNormalizedPosition = 1f - ((float)list_idx / (float)row_max);
+        scroll.verticalNormalizedPosition = 1f - ((float)list_idx / row_max);
     }
 
     /// <summary>

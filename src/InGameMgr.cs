@@ -670,9 +670,7 @@ public class InGameMgr : MonoBehaviour
 
         Debug.LogFormat("send_rank_api gsn:{0} id:{1} pt:{2}", _gsn, Def.RANK_APP_ID, _best_dist.ToString("0.00"));
 
-        var baseUrl = Def.get_net_url();
-
-        TORREREN_Helper.Instance.NetRequestUrl(baseUrl, _Url_Parm, (bool _result, object _response) => 
+        TORREREN_Helper.Instance.NetRequestUrl(Def.get_net_url(), _Url_Parm, (bool _result, object _response) => 
         {
             // A failed request is retried once through the helper; the result of a success is not
             // used.

@@ -247,7 +247,7 @@ public class RankingDlg : UIMenuSequence
             if (this.my_nick_.text == nick && this.my_rank_.text == rank )
                 is_my_rank = true;
 
-            GameObject obj = GameObject.Instantiate(this.default_item_.gameObject, this.scroll_view_contents_) as GameObject;
+            GameObject obj = GameObject.Instantiate(this.default_item_.gameObject, this.scroll_view_contents_);
             RankDefaultItem item = obj.GetComponent<RankDefaultItem>();
             item.set_data(rank, nick, dist, country, is_my_rank);
 
