@@ -5,7 +5,7 @@ using Xunit;
 public class IntroTests
 {
     [Fact]
-    public void J1_first_launch_asks_for_the_policy_then_reaches_the_lobby_and_the_second_does_not()
+    public void first_launch_asks_for_the_policy_then_reaches_the_lobby_and_the_second_does_not()
     {
         using (var g = new Game())
         {
@@ -40,7 +40,7 @@ public class IntroTests
     }
 
     [Fact]
-    public void J1_an_unfinished_no_ads_purchase_at_start_removes_ads_and_the_game_starts()
+    public void an_unfinished_no_ads_purchase_at_start_removes_ads_and_the_game_starts()
     {
         using (var g = new Game())
         {
@@ -56,7 +56,7 @@ public class IntroTests
     }
 
     [Fact]
-    public void J2_back_key_opens_and_closes_the_quit_dialog_on_the_logo_and_in_the_lobby()
+    public void back_key_opens_and_closes_the_quit_dialog_on_the_logo_and_in_the_lobby()
     {
         using (var g = new Game())
         {

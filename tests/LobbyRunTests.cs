@@ -31,7 +31,7 @@ public class LobbyRunTests
     }
 
     [Fact]
-    public void J3_lobby_shows_saved_skin_best_marker_road_music_banner_top_panel_and_boost_prompt_after_a_run()
+    public void lobby_shows_saved_skin_best_marker_road_music_banner_top_panel_and_boost_prompt_after_a_run()
     {
         using (var g = new Game())
         {
@@ -68,7 +68,7 @@ public class LobbyRunTests
     }
 
     [Fact]
-    public void J4_a_run_tapped_in_the_perfect_band_reaches_the_board_flies_lands_and_arrives()
+    public void a_run_tapped_in_the_perfect_band_reaches_the_board_flies_lands_and_arrives()
     {
         using (var g = new Game())
         {

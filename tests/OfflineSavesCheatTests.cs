@@ -39,7 +39,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J12_focus_loss_keeps_the_exit_time_and_regaining_focus_pays_the_time_away()
+    public void focus_loss_keeps_the_exit_time_and_regaining_focus_pays_the_time_away()
     {
         using (var g = new Game())
         {
@@ -65,7 +65,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J12_quit_keeps_the_exit_time_and_pay_needs_a_minute_caps_at_an_hour_shows_over_20()
+    public void quit_keeps_the_exit_time_and_pay_needs_a_minute_caps_at_an_hour_shows_over_20()
     {
         Assert.Equal(0, Formula.offline_gold(DateTime.Now.AddSeconds(-59).Ticks, 3600f));
         Assert.Equal(90, Formula.offline_gold(DateTime.Now.AddSeconds(-90).Ticks, 3600f));
@@ -100,7 +100,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J13_once_a_guest_id_exists_game_load_is_asked_once_the_flag_saved_and_later_launches_make_no_checker()
+    public void once_a_guest_id_exists_game_load_is_asked_once_the_flag_saved_and_later_launches_make_no_checker()
     {
         using (var g = new Game())
         {
@@ -124,7 +124,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J13_game_load_every_30_s_until_an_answer_and_NOADS_TRUE_restores_ad_removal_without_a_save()
+    public void game_load_every_30_s_until_an_answer_and_NOADS_TRUE_restores_ad_removal_without_a_save()
     {
         string dir = NewDir();
         File.WriteAllText(Path.Combine(dir, "server.json"), "[]");   // the server fails every request
@@ -158,7 +158,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J14_game_and_user_data_outlive_a_launch()
+    public void game_and_user_data_outlive_a_launch()
     {
         using (var g = new Game())
         {
@@ -192,7 +192,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J14_saves_use_their_own_string_formats_and_an_older_game_save_keeps_later_defaults()
+    public void saves_use_their_own_string_formats_and_an_older_game_save_keeps_later_defaults()
     {
         string dir = NewDir();
         // eula,vib,review,sound,ad,lang,skin,Skin|count|ids,api,tutorial and level,best,gold,speed,boost,bounce,offline
@@ -225,7 +225,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J15_the_hidden_cheat_panel_opens_its_group_and_its_buttons_add_gold_and_clear_the_best()
+    public void the_hidden_cheat_panel_opens_its_group_and_its_buttons_add_gold_and_clear_the_best()
     {
         using (var g = new Game())
         {
@@ -246,7 +246,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J15_cheats_lower_upgrades_not_below_0_and_move_the_level_within_the_table_granting_boats()
+    public void cheats_lower_upgrades_not_below_0_and_move_the_level_within_the_table_granting_boats()
     {
         using (var g = new Game())
         {
@@ -287,7 +287,7 @@ public class OfflineSavesCheatTests
     }
 
     [Fact]
-    public void J16_the_FPS_readout_draws_the_frame_rate_each_frame_and_show_prints_it()
+    public void the_FPS_readout_draws_the_frame_rate_each_frame_and_show_prints_it()
     {
         using (var g = new Game())
         {

@@ -17,7 +17,7 @@ public class PropertyBuilderTests
         "android_target_market", "android_screen_orientation", "android_csboard_orientation" };
 
     [Fact]
-    public void J17_ToJSON_holds_each_set_option_once_under_its_wire_name()
+    public void ToJSON_holds_each_set_option_once_under_its_wire_name()
     {
         string json = new PropertyBuilder(1234, "key", "secret")
             .DisplaySdkVersion(true).RequestTimeout(true).RequireAgeVerification(false).EnableCameraGalleryProfile(true)
@@ -55,7 +55,7 @@ public class PropertyBuilderTests
     }
 
     [Fact]
-    public void J17_unset_and_empty_options_are_absent_the_required_and_enum_keys_always_there_and_false_is_kept()
+    public void unset_and_empty_options_are_absent_the_required_and_enum_keys_always_there_and_false_is_kept()
     {
         var builder = new PropertyBuilder(7, "", null).ExtraSessionInfo("").ExternalPlatformCode(Constants.PlatformCode.NONE)
             .iOSPurchaseVersion(Constants.iOS.PurchaseVersion.V2).WsaAppVersion("1.0");

@@ -41,7 +41,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J5_new_best_result_collect_reset_level_up_show()
+    public void new_best_result_collect_reset_level_up_show()
     {
         using (var g = new Game())
         {
@@ -85,7 +85,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J11_review_dialog_later_closes_yes_saves_and_opens_the_store_then_never_again()
+    public void review_dialog_later_closes_yes_saves_and_opens_the_store_then_never_again()
     {
         using (var g = new Game())
         {
@@ -113,7 +113,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J5_reward_fixed_first_then_by_distance_and_level_currency_paid_once_by_collect_double_or_back()
+    public void reward_fixed_first_then_by_distance_and_level_currency_paid_once_by_collect_double_or_back()
     {
         using (var g = new Game())
         {
@@ -154,7 +154,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J5_long_new_best_passes_levels_adds_and_shows_each_reward_boat()
+    public void long_new_best_passes_levels_adds_and_shows_each_reward_boat()
     {
         using (var g = new Game())
         {
@@ -186,7 +186,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J5_markers_at_most_30_and_the_best_badge_moves()
+    public void markers_at_most_30_and_the_best_badge_moves()
     {
         using (var g = new Game())
         {
@@ -211,7 +211,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void J5_review_else_more_games_else_interstitial_by_remote_config()
+    public void review_else_more_games_else_interstitial_by_remote_config()
     {
         using (var g = new Game())
         {

@@ -41,7 +41,7 @@ public class SettingsRankingPauseTests
     }
 
     [Fact]
-    public void J8_settings_show_the_options_and_version_and_the_buttons_answer()
+    public void settings_show_the_options_and_version_and_the_buttons_answer()
     {
         using var g = new Game();
         g.ToLobby();
@@ -64,7 +64,7 @@ public class SettingsRankingPauseTests
     }
 
     [Fact]
-    public void J9_after_a_best_was_sent_the_ranking_shows_the_player_with_rank_and_distance()
+    public void after_a_best_was_sent_the_ranking_shows_the_player_with_rank_and_distance()
     {
         using var g = new Game();
         g.ToLobby();
@@ -82,7 +82,7 @@ public class SettingsRankingPauseTests
     }
 
     [Fact]
-    public void J10_back_in_a_run_pauses_and_resume_lets_the_run_go_on()
+    public void back_in_a_run_pauses_and_resume_lets_the_run_go_on()
     {
         using var g = new Game();
         g.ToLobby();

@@ -28,7 +28,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J6_an_upgrade_spends_the_cost_raises_the_level_saves_and_recalculates_the_run_stats()
+    public void an_upgrade_spends_the_cost_raises_the_level_saves_and_recalculates_the_run_stats()
     {
         using (var g = new Game())
         {
@@ -63,7 +63,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J7_boat_list_shows_owned_and_locked_boats_and_choosing_one_saves_it_and_puts_it_on_the_boat()
+    public void boat_list_shows_owned_and_locked_boats_and_choosing_one_saves_it_and_puts_it_on_the_boat()
     {
         using (var g = new Game())
         {
@@ -118,7 +118,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J6_upgrade_is_refused_without_enough_gold_and_at_the_last_row()
+    public void upgrade_is_refused_without_enough_gold_and_at_the_last_row()
     {
         using (var g = new Game())
         {
@@ -153,7 +153,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J6_forced_boost_prompt_upgrades_boost_and_every_third_full_run_offers_one_ad_upgrade()
+    public void forced_boost_prompt_upgrades_boost_and_every_third_full_run_offers_one_ad_upgrade()
     {
         using (var g = new Game())
         {
@@ -206,7 +206,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J7_random_saves_minus_one_and_unmarks_the_boats_and_a_locked_boat_cannot_be_chosen()
+    public void random_saves_minus_one_and_unmarks_the_boats_and_a_locked_boat_cannot_be_chosen()
     {
         using (var g = new Game())
         {
@@ -237,7 +237,7 @@ public class UpgradeBoatTests
     [InlineData("press BoatSelectUI.on_btn_open_ui")]
     [InlineData("back")]
     [InlineData("tap")]
-    public void J7_the_list_closes_by_its_button_the_back_key_or_a_tap_and_the_camera_comes_back(string close)
+    public void the_list_closes_by_its_button_the_back_key_or_a_tap_and_the_camera_comes_back(string close)
     {
         using (var g = new Game())
         {
@@ -267,7 +267,7 @@ public class UpgradeBoatTests
     }
 
     [Fact]
-    public void J7_new_boat_marks_stay_through_the_unlocking_game_and_clear_on_a_later_one()
+    public void new_boat_marks_stay_through_the_unlocking_game_and_clear_on_a_later_one()
     {
         using (var g = new Game())
         {
