@@ -250,9 +250,9 @@ public class BoatController : MonoBehaviour
 		//물속에 빠졌을 때 강제로 올림.
 		if (-0.5f > transform.localPosition.y)
 		{
-			Vector3 bp = transform.localPosition;
-			bp.y = 0.0f;
-			transform.localPosition = bp;
+			Vector3 boat_pos = transform.localPosition;
+			boat_pos.y = 0.0f;
+			transform.localPosition = boat_pos;
 		}
 	}
 

@@ -236,13 +236,13 @@ public class InGameMgr : MonoBehaviour
         _obj_level_up.transform.localPosition = Vector3.zero;
         ObjectMgr.inst_.level_produce_ = _obj_level_up.GetComponent<LevelProduce>();
 
-        GameObject _wave_partcle1 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOAT_EFF_1);
-        GameObject _wave_partcle2 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_1);
-        GameObject _wave_partcle3 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_2);
-        GameObject _wave_partcle4 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_3);
+        GameObject _move_eff = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOAT_EFF_1);
+        GameObject _boost_eff1 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_1);
+        GameObject _boost_eff2 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_2);
+        GameObject _boost_eff3 = ObjectMgr.inst_.instantiate_obj(boat_.transform, Def.BOOST_EFF_3);
 
         // The four wave effects are created as children of the boat so they move along with it.
-        boat_.attach_effects(_wave_partcle1, _wave_partcle2, _wave_partcle3, _wave_partcle4);
+        boat_.attach_effects(_move_eff, _boost_eff1, _boost_eff2, _boost_eff3);
     }
 
     private void create_boat_skin_items() 
